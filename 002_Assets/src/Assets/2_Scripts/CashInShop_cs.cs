@@ -1,0 +1,36 @@
+using System.Collections;
+using Boo.Lang;
+using UnityEngine;
+
+[System.Serializable]
+public class CashInShop : MonoBehaviour
+{
+	string tc;
+	TextMesh tm;
+
+	public CashInShop()
+	{
+		this.tc = string.Empty;
+	}
+
+	public virtual void Start()
+	{
+		tm = (TextMesh)GetComponent(typeof(TextMesh));
+		tc = (Trl.Get("tCash") + ": ");
+		StartCoroutine(CashCoroutine());
+	}
+	
+	public virtual IEnumerator CashCoroutine()
+	{
+		for (; ; )
+		{
+			tm.text = tc + PlayerPrefs.GetInt("Cash");
+			yield return new WaitForSeconds(0.5f);
+		}
+	}
+	
+	public virtual void Main()
+	{
+	}
+	
+}

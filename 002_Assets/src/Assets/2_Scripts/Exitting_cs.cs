@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Exitting : MonoBehaviour
+{
+	public virtual void Start()
+	{
+		Application.Quit();
+	}
+	
+	public virtual void Main()
+	{
+	}
+	
+}

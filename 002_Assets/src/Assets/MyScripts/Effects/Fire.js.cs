@@ -1,0 +1,11 @@
+[System.Serializable]
+public class Fire : UnityEngine.MonoBehaviour
+{
+	public float time = 10;
+
+	public virtual void Start () 
+	{
+		UnityEngine.Object.Destroy(gameObject, time);
+	}
+	public virtual void Main() {}
+}

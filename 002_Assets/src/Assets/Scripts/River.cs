@@ -1,0 +1,42 @@
+using UnityEngine;
+
+[System.Serializable]
+public class River : MonoBehaviour
+{
+
+	public float startx;
+	public float offset;
+	public float speed;
+	
+	public River ()
+	{
+		startx = -20;
+		offset = 35;
+		speed = 2;
+	}
+	
+	public virtual void Start ()
+	{
+	
+	}
+	
+	public virtual void Update ()
+	{
+		Vector3 p = transform.position;
+		p.x = transform.position.x + Time.deltaTime*speed;
+		transform.position = p;
+		
+		if(transform.position.x+startx > offset)
+		{
+			p = transform.position;
+			p.x = transform.position.x - offset;
+			transform.position = p;
+		}	
+			
+			
+	}
+	
+	public virtual void Main () {
+
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ReduceTextSizeIn34 : MonoBehaviour {
+	public void Start () { Debug.LogError("kro tego uzywa - usunac!!!"); }
+}

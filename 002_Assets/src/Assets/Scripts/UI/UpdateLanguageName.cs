@@ -1,0 +1,22 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class UpdateLanguageName : MonoBehaviour {
+    public TextMesh text;
+    public UpdateLanguageName() {}
+    public IEnumerator Start() {
+        this.text = ((TextMesh) base.GetComponent(typeof(TextMesh)));
+        yield return new WaitForSeconds(0.1f);
+        this.text.text = Trl.Get("tLanguage") + " >>";
+    }
+	public void Update () 
+	{
+		if(Trl.changed)
+		{
+			Trl.changed 	= false;
+			text.text 		= Trl.Get("tLanguage")+" >>";
+		}
+	}
+}

@@ -1,0 +1,687 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class ZombieBasicBehavior : MonoBehaviour
+{
+	[NonSerialized]
+	public static int createBoss;
+	public int zombieState;
+	public float stateChangerCD;
+	public float rndNr;
+	public GameObject blood;
+	public int HP = 120;
+	public GameObject Zombie;
+	public GameObject[] createThis;
+	public GameObject[] bossPrefab;
+	public GameObject[] spitterPrefab;
+	public GameObject firePrefab;
+	public Shader frozenShader;
+	private int range = 4;
+	private int maxHP;
+	private NavMeshAgent agent;
+	private GameObject pTarget;
+	private GameObject pShadow;
+	private MonsterScript monsterScript;
+	private TeamManager team;
+	private bool immune = true;
+	private float attackTime;
+	private float moveType;
+	private float delay;
+	private Vector3 targetPos = Vector3.zero;
+	private float damage = 10f;
+	private SoldierInfo info;
+	private bool boss;
+	private bool spitter;
+	private GameObject fire;
+	private Transform _transform;
+	public bool givecash = true;
+	public GameObject grenadePrefab;
+	private int fireDamage = 10;
+	public virtual IEnumerator Start()
+	{
+		_transform = transform;
+		HP = MissionManager.GetZombieHP();
+		agent = (NavMeshAgent)GetComponent(typeof(NavMeshAgent));
+		agent.obstacleAvoidanceType = ObstacleAvoidanceType.LowQualityObstacleAvoidance;
+		attackTime = Time.time + 2f;
+		stateChangerCD = 1f;
+		zombieState = 0;
+		if (MissionManager.OneEnemyType())
+		{
+			rndNr = MissionManager.GetEnemyType() - 1;
+		}
+		else
+		{
+			int num = MissionManager.GetEnemyType();
+			int num2 = MissionManager.GetEnemyMinType();
+			rndNr = UnityEngine.Random.Range(0, num);
+			if (rndNr < num2)
+			{
+				rndNr = 2;
+			}
+		}
+		float num3 = 1.3f;
+		float num4 = 0.65f;
+		damage = MissionManager.GetZombieDamage();
+		if (createBoss > 0)
+		{
+			createBoss--;
+			int num5 = createBoss % bossPrefab.Length;
+			if (MissionManager.wave < 20)
+			{
+				num5 = 0;
+			}
+			boss = true;
+			moveType = 1;
+			agent.speed = 1f;
+			num4 = 0.65f;
+			num3 = 1f;
+			Zombie = (GameObject)(object)Instantiate((UnityEngine.Object)bossPrefab[num5], _transform.position, _transform.rotation);
+			if (num5 == 1)
+			{
+				damage *= 2;
+				HP *= 35;
+				spitter = true;
+				range = 64;
+			}
+			else
+			{
+				range = 9;
+				damage *= 3;
+				HP *= 50;
+			}
+			maxHP = HP;
+			GameObject gameObject = (GameObject)(object)Instantiate(Resources.Load("SoldierInfo"), ((Component)this).transform.position, Quaternion.identity);
+			gameObject.transform.parent = ((Component)this).transform;
+			Vector3 localPosition = gameObject.transform.localPosition;
+			localPosition.y = 1f;
+			gameObject.transform.localPosition = localPosition;
+			info = (SoldierInfo)(object)gameObject.GetComponent(typeof(SoldierInfo));
+			UpdateInfo();
+		}
+		else if (rndNr > 4f)
+		{
+			int num11 = UnityEngine.Random.Range(0, ((Array)spitterPrefab).Length);
+			if (num11 == 0)
+			{
+				damage *= 0.8f;
+				spitter = true;
+				range = 144;
+				HP = (int)(HP * 0.2f);
+			}
+			else
+			{
+				spitter = true;
+				range = 36;
+				HP = (int)(HP * 0.3f);
+			}
+			moveType = 14;
+			agent.speed = 6.5f;
+			num4 = 0.65f;
+			num3 = 0.7f;
+			Zombie = (GameObject)(object)Instantiate((UnityEngine.Object)spitterPrefab[num11], _transform.position, _transform.rotation);
+			maxHP = HP;
+		}
+		else
+		{
+			switch ((int)rndNr)
+			{
+			case 0:
+				moveType = 1;
+				agent.speed = 1f;
+				num4 = 0.65f;
+				num3 = 1f;
+				break;
+			case 1:
+				moveType = 2;
+				agent.speed = 1f;
+				num4 = 1f;
+				num3 = 1.5f;
+				break;
+			case 2:
+				moveType = 5;
+				agent.speed = 2f;
+				num4 = 0.5f;
+				num3 = 0.7f;
+				break;
+			case 3:
+				moveType = 14;
+				agent.speed = 6.5f;
+				num4 = 0.65f;
+				num3 = 0.7f;
+				break;
+			default:
+				moveType = 12;
+				agent.speed = 6.5f;
+				num4 = 1f;
+				num3 = 1.2f;
+				break;
+			}
+			int num11 = UnityEngine.Random.Range(0, ((Array)createThis).Length);
+			Zombie = (GameObject)(object)Instantiate((UnityEngine.Object)createThis[num11], _transform.position, _transform.rotation);
+			if (num11 == 0)
+			{
+				HP = (int)(HP * 1.3f);
+				damage *= 1.5f;
+			}
+			if (num11 == 1)
+			{
+				damage *= 1.2f;
+			}
+			if (num11 == 2)
+			{
+				HP = (int)(HP * 0.7f);
+			}
+		}
+		Zombie.transform.parent = ((Component)this).transform;
+		pShadow = ((Component)Zombie.transform.Find("shadow")).gameObject;
+		GameObject gameObject2 = GameObject.Find("Team");
+		if ((bool)(UnityEngine.Object)gameObject2)
+		{
+			team = (TeamManager)(object)gameObject2.GetComponent(typeof(TeamManager));
+			monsterScript = (MonsterScript)(object)gameObject2.GetComponent(typeof(MonsterScript));
+			monsterScript.AddMonster(((Component)this).gameObject, moveType == 5);
+			pTarget = team.GetNearestMemeber(_transform.position);
+		}
+		Vector3 localEulerAngles = ((Component)this).transform.localEulerAngles;
+		localEulerAngles.x = 0f;
+		((Component)this).transform.localEulerAngles = localEulerAngles;
+		Zombie.animation["fallBack"].speed = 0.7f;
+		float num15 = UnityEngine.Random.Range(num4, num3);
+		agent.speed *= num15;
+		Zombie.animation["walk"].speed = num15;
+		Zombie.animation["crawl"].speed = num15;
+		Zombie.animation["shamble"].speed = num15;
+		Zombie.animation["run"].speed = num15;
+		Zombie.animation["zombieRun"].speed = num15;
+		Zombie.animation["eat1"].speed = UnityEngine.Random.Range(0.7f, 1.1f);
+		Zombie.animation["eat2"].speed = UnityEngine.Random.Range(0.7f, 1.1f);
+		yield return (object)new WaitForSeconds(1.5f);
+		immune = false;
+	}
+
+	public virtual void UpdateInfo()
+	{
+		if (!(bool)(UnityEngine.Object)info)
+		{
+			return;
+		}
+		info.HP = HP;
+		info.maxHP = maxHP;
+		info.level = 0;
+		info.PrepareInfo();
+	}
+
+	public virtual void Stop()
+	{
+		zombieState = 0;
+		agent.Stop();
+	}
+
+	public virtual void AI()
+	{
+		delay -= Time.deltaTime;
+		if (delay > 0f)
+		{
+			return;
+		}
+		delay = 0.5f;
+		if (zombieState == 22 || zombieState == 23 || zombieState == 24)
+		{
+			return;
+		}
+		if (TargetDiedOrMoved())
+		{
+			Stop();
+			FindTarget();
+		}
+		if ((bool)(UnityEngine.Object)pTarget)
+		{
+			if (!CheckAttack() && zombieState == 0)
+			{
+				targetPos = pTarget.transform.position;
+				agent.destination = targetPos;
+				zombieState = (int)moveType;
+				delay = 1f;
+			}
+		}
+		else if (zombieState == moveType)
+		{
+			agent.Stop();
+			zombieState = 0;
+			delay = 3f;
+		}
+	}
+
+	public virtual void FindTarget()
+	{
+		if ((bool)(UnityEngine.Object)team)
+		{
+			pTarget = team.GetNearestMemeber(((Component)this).transform.position);
+		}
+		if ((bool)(UnityEngine.Object)pTarget)
+		{
+			targetPos = pTarget.transform.position;
+		}
+	}
+
+	public virtual bool TargetDiedOrMoved()
+	{
+		if ((UnityEngine.Object)pTarget == (UnityEngine.Object)null)
+		{
+			return true;
+		}
+		if (pTarget.transform.position != targetPos)
+		{
+			pTarget = null;
+			targetPos = Vector3.up;
+			return true;
+		}
+		Soldier obj = (Soldier)(object)pTarget.GetComponent(typeof(Soldier));
+		if ((bool)(UnityEngine.Object)obj && obj.IsAlive())
+		{
+			return false;
+		}
+		targetPos = Vector3.up;
+		pTarget = null;
+		return true;
+	}
+
+	public virtual void Update()
+	{
+		stateChangerCD -= Time.deltaTime;
+		if (zombieState != 7 && zombieState != 3)
+		{
+			AI();
+			ChangeState();
+		}
+		StateMachine();
+	}
+
+	public virtual void GetUpHit(Vector4 damage)
+	{
+		GetUp();
+		Hit(damage);
+	}
+
+	public virtual void HitByBulldozer(Vector4 damage)
+	{
+		givecash = false;
+		Hit(damage);
+	}
+
+	public virtual void Hit(Vector4 damage)
+	{
+		if (immune || HP < 1)
+		{
+			return;
+		}
+		if (zombieState == 22)
+		{
+			damage.w *= 3f;
+		}
+		if (moveType == 5f)
+		{
+			Instantiate((UnityEngine.Object)blood, ((Component)this).transform.position - new Vector3(0f, 1f, 0f), ((Component)this).transform.rotation);
+			damage.w /= 3f;
+		}
+		else
+		{
+			Instantiate((UnityEngine.Object)blood, ((Component)this).transform.position, ((Component)this).transform.rotation);
+		}
+		bool flag = false;
+		if (!(damage.w >= 0f))
+		{
+			flag = true;
+			if (boss)
+			{
+				damage.w *= -3f;
+			}
+			else
+			{
+				damage.w *= -1f;
+			}
+		}
+		HP = (int)(HP - damage.w);
+		damage.w = 0f;
+		UpdateInfo();
+		if (moveType != 5f && !boss)
+		{
+			((Component)this).transform.LookAt(damage);
+		}
+		if (HP < 1)
+		{
+			if (givecash && flag && (bool)(UnityEngine.Object)team)
+			{
+				if (boss)
+				{
+					team.AddCashZombieBoss();
+				}
+				else
+				{
+					team.AddCashZombie();
+				}
+			}
+			Die(false);
+		}
+		else if (zombieState != 5 && !boss)
+		{
+			pTarget = null;
+			targetPos = Vector3.up;
+			moveType = 1;
+			agent.speed = 1f;
+			Zombie.animation["shamble"].speed = 1f;
+			agent.Stop();
+			zombieState = 8 + UnityEngine.Random.Range(0, 2);
+			stateChangerCD = 1f;
+		}
+	}
+
+	public virtual void StateMachine()
+	{
+		switch (zombieState)
+		{
+		case 0:
+			if (!Zombie.animation.IsPlaying("idle"))
+			{
+				Zombie.animation.CrossFade("idle", 0.3f);
+			}
+			break;
+		case 23:
+			if (!Zombie.animation.IsPlaying("eat1"))
+			{
+				Zombie.animation.CrossFade("eat1", 0.3f);
+			}
+			zombieState = 22;
+			break;
+		case 24:
+			if (!Zombie.animation.IsPlaying("eat2"))
+			{
+				Zombie.animation.CrossFade("eat2", 0.3f);
+			}
+			zombieState = 22;
+			break;
+		case 1:
+			if (!Zombie.animation.IsPlaying("shamble"))
+			{
+				Zombie.animation.CrossFade("shamble", 0.3f);
+			}
+			break;
+		case 2:
+			if (!Zombie.animation.IsPlaying("walk"))
+			{
+				Zombie.animation.CrossFade("walk", 0.3f);
+			}
+			break;
+		case 3:
+		{
+			if (!Zombie.animation.IsPlaying("fallToFace"))
+			{
+				Zombie.animation.CrossFade("fallToFace", 0.1f);
+				break;
+			}
+			float num2 = ((Component)this).transform.position.y - Time.deltaTime * Zombie.animation["fallToFace"].time;
+			Vector3 vector = ((Component)this).transform.position;
+			vector.y = num2;
+			((Component)this).transform.position = vector;
+			if (!(((Component)this).transform.position.y >= -1f))
+			{
+				UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+			}
+			break;
+		}
+		case 4:
+			if (!Zombie.animation.IsPlaying("beginToCrawl"))
+			{
+				Zombie.animation.CrossFade("beginToCrawl", 0.1f);
+			}
+			break;
+		case 5:
+			if (!Zombie.animation.IsPlaying("crawl"))
+			{
+				Zombie.animation.CrossFade("crawl", 0.5f);
+			}
+			break;
+		case 6:
+			if (!Zombie.animation.IsPlaying("standUp"))
+			{
+				Zombie.animation.CrossFade("standUp", 0.1f);
+			}
+			break;
+		case 7:
+		{
+			if (!Zombie.animation.IsPlaying("fallBack"))
+			{
+				Zombie.animation.CrossFade("fallBack", 0.1f);
+				break;
+			}
+			float num6 = ((Component)this).transform.position.y - Time.deltaTime * Zombie.animation["fallBack"].time;
+			Vector3 vector2 = ((Component)this).transform.position;
+			vector2.y = num6;
+			((Component)this).transform.position = vector2;
+			if (!(((Component)this).transform.position.y >= -1f))
+			{
+				UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+			}
+			break;
+		}
+		case 8:
+			if (!Zombie.animation.IsPlaying("hit1"))
+			{
+				Zombie.animation.CrossFade("hit1", 0.1f);
+			}
+			break;
+		case 9:
+			if (!Zombie.animation.IsPlaying("hit2"))
+			{
+				Zombie.animation.CrossFade("hit2", 0.1f);
+			}
+			break;
+		case 10:
+			if (!Zombie.animation.IsPlaying("attack1"))
+			{
+				Zombie.animation.CrossFade("attack1", 0.1f);
+			}
+			break;
+		case 11:
+			if (!Zombie.animation.IsPlaying("attack2"))
+			{
+				Zombie.animation.CrossFade("attack2", 0.1f);
+			}
+			break;
+		case 12:
+			if (!Zombie.animation.IsPlaying("run"))
+			{
+				Zombie.animation.CrossFade("run", 0.3f);
+			}
+			break;
+		case 14:
+			if (!Zombie.animation.IsPlaying("zombieRun"))
+			{
+				Zombie.animation.CrossFade("zombieRun", 0.3f);
+			}
+			break;
+		}
+	}
+
+	public virtual bool CheckAttack()
+	{
+		if ((UnityEngine.Object)pTarget == (UnityEngine.Object)null)
+		{
+			return false;
+		}
+		Vector3 vector = ((Component)this).transform.position - pTarget.transform.position;
+		if (!(vector.sqrMagnitude < (float)range))
+		{
+			return false;
+		}
+		moveType = 1;
+		agent.speed = 1f;
+		Zombie.animation["shamble"].speed = 1f;
+		agent.Stop();
+		zombieState = 10 + UnityEngine.Random.Range(0, 2);
+		stateChangerCD = 1f;
+		if (spitter)
+		{
+			((MonoBehaviour)this).StartCoroutine_Auto(ThrowMeat());
+			if (boss)
+			{
+				delay = 1.5f;
+			}
+			else if (range > 49)
+			{
+				delay = 5f;
+			}
+			else
+			{
+				delay = 2f;
+			}
+		}
+		else
+		{
+			delay = 1f;
+			((MonoBehaviour)this).StartCoroutine_Auto(DelayedHit());
+		}
+		return true;
+	}
+
+	public virtual IEnumerator DelayedHit()
+	{
+		yield return (object)new WaitForSeconds(0.2f);
+		if ((UnityEngine.Object)pTarget != (UnityEngine.Object)null && HP > 0)
+		{
+			pTarget.SendMessage("Hit", (object)new Vector4(0f, 0f, 0f, damage));
+		}
+	}
+
+	public virtual IEnumerator ThrowMeat()
+	{
+		GameObject grenade = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)grenadePrefab, ((Component)this).transform.position + new Vector3(0f, 1f, 0f), Quaternion.identity);
+		grenade.SendMessage("SetTargetGO", (object)pTarget);
+		yield return (object)new WaitForSeconds(0.2f);
+		if ((bool)(UnityEngine.Object)grenade)
+		{
+			grenade.SendMessage("SetDamage", -1 * damage);
+		}
+	}
+
+	public virtual void ChangeState()
+	{
+		if (!(stateChangerCD < 0f))
+		{
+			return;
+		}
+		stateChangerCD = 4.5f + UnityEngine.Random.value;
+		switch (zombieState)
+		{
+		case 3:
+			zombieState = 3;
+			stateChangerCD = 10f;
+			break;
+		case 4:
+			zombieState = 5;
+			stateChangerCD = 1f;
+			break;
+		case 6:
+		case 8:
+		case 9:
+			zombieState = 0;
+			break;
+		case 10:
+		case 11:
+		case 22:
+			zombieState = 0;
+			stateChangerCD = 1f;
+			break;
+		case 7:
+			stateChangerCD = 10f;
+			break;
+		}
+	}
+
+	public virtual void Feed(float time)
+	{
+		if (!(boss || HP < 1 || zombieState == 22))
+		{
+			zombieState = UnityEngine.Random.Range(23, 25);
+			((Component)this).transform.Rotate(0f, UnityEngine.Random.Range(-140, 140), 0f);
+			stateChangerCD = UnityEngine.Random.Range(time, time * 2f);
+			agent.Stop();
+		}
+	}
+
+	public virtual void GetUp()
+	{
+		if (!boss && HP >= 1 && moveType == 5f)
+		{
+			((UnityEngine.Object)((Component)this).gameObject).name = "zombie";
+			moveType = 1;
+			zombieState = 1;
+			agent.speed = 1f;
+			Zombie.animation["shamble"].speed = 1f;
+		}
+	}
+
+	public virtual IEnumerator SetFire(float dam)
+	{
+		if ((bool)(UnityEngine.Object)fire || boss || HP < 1)
+		{
+			yield break;
+		}
+		fire = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)firePrefab, ((Component)this).transform.position + Vector3.up, Quaternion.identity);
+		fire.transform.Rotate(-90f, 0f, 0f);
+		fire.transform.parent = ((Component)this).transform;
+		GetUp();
+		fireDamage = (int)dam;
+		while (HP > 0)
+		{
+			HP -= fireDamage;
+			UpdateInfo();
+			if (HP < 1)
+			{
+				Die(true);
+			}
+			yield return (object)new WaitForSeconds(1f);
+		}
+	}
+
+	public virtual void Die(bool fromFire)
+	{
+		zombieSFX.play = true;
+		zombieSFX.boss = boss;
+		zombieSFX.playPos = ((Component)this).transform.position;
+		if ((bool)(UnityEngine.Object)team && givecash)
+		{
+			if (boss)
+			{
+				team.AddCashZombieBoss();
+			}
+			else
+			{
+				team.AddCashZombie();
+			}
+		}
+		agent.Stop();
+		if (fromFire)
+		{
+			zombieState = 3;
+		}
+		else
+		{
+			zombieState = 7;
+		}
+		stateChangerCD = 10f;
+		if ((bool)(UnityEngine.Object)monsterScript)
+		{
+			monsterScript.Remove(((Component)this).gameObject);
+		}
+		((Behaviour)agent).enabled = false;
+		if ((bool)(UnityEngine.Object)pShadow)
+		{
+			pShadow.SetActive(false);
+		}
+	}
+}
