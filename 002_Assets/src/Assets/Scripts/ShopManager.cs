@@ -41,7 +41,7 @@ public class ShopManager : MonoBehaviour
 		
 		if(sku==SKU_MAP_1)
 		{
-			MineLiaController.GA_LogTransaction(SKU_MAP_1,(double)200);
+			AdJpController.GA_LogTransaction(SKU_MAP_1,(double)200);
 			PlayerPrefs.SetInt("shopMapPack1",173);
 			PlayerPrefs.SetInt("Upgrade110",1);//Upgrade110 is 0/1
 			PlayerPrefs.SetInt("Upgrade170",1);//Upgrade170 is 0/1
@@ -49,19 +49,19 @@ public class ShopManager : MonoBehaviour
 		else
 		if(sku==SKU_UPGR)
 		{
-			MineLiaController.GA_LogTransaction(SKU_UPGR,(double)200);
+			AdJpController.GA_LogTransaction(SKU_UPGR,(double)200);
 			PlayerPrefs.SetInt("shopCheapUpgrades",173);
 		}
 		else
 		if(sku==SKU_GIN)
 		{
-			MineLiaController.GA_LogTransaction(SKU_GIN,(double)150);
+			AdJpController.GA_LogTransaction(SKU_GIN,(double)150);
 			PlayerPrefs.SetInt("gold_in_normal",173);
 		}
 		else
 		if (sku== SKU_CASH_1)
 		{
-			MineLiaController.GA_LogTransaction(SKU_CASH_1,(double)150);
+			AdJpController.GA_LogTransaction(SKU_CASH_1,(double)150);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+30000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
@@ -69,21 +69,21 @@ public class ShopManager : MonoBehaviour
 		else
 		if(sku==SKU_CASH_2)
 		{
-			MineLiaController.GA_LogTransaction(SKU_CASH_2,(double)200);
+			AdJpController.GA_LogTransaction(SKU_CASH_2,(double)200);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+60000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
 		}
 		else if(sku==SKU_CASH_3)
 		{
-			MineLiaController.GA_LogTransaction(SKU_CASH_3,(double)250);
+			AdJpController.GA_LogTransaction(SKU_CASH_3,(double)250);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+110000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
 		}
 		else if(sku==SKU_CASH_4)
 		{
-			MineLiaController.GA_LogTransaction(SKU_CASH_4,(double)300);
+			AdJpController.GA_LogTransaction(SKU_CASH_4,(double)300);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+200000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
