@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class MUI_data
+{
+	// 1 weapon sounds, 2 voices and effects, 3 music, 4 tap sound, 5 wave messages, 6 confirm windows, 7 3D upgrades map
+	public static bool Get(int i)
+	{
+		return !PlayerPrefs.HasKey("MUI_data" + i) || PlayerPrefs.GetInt("MUI_data" + i) == 1;
+	}
+
+	public static float GetFloat(int i)
+	{
+		return PlayerPrefs.HasKey("MUI_dataF" + i) ? PlayerPrefs.GetFloat("MUI_dataF" + i) : 1f;
+	}
+
+	public static void Set(int i, bool on)
+	{
+		PlayerPrefs.SetInt("MUI_data" + i, on ? 1 : 0);
+	}
+
+	public static void SetFloat(int i, float volume)
+	{
+		PlayerPrefs.SetFloat("MUI_dataF" + i, Mathf.Clamp(volume, 0, 1));
+	}
+
+	public static void Save()
+	{
+		PlayerPrefs.Save();
+	}
+}
