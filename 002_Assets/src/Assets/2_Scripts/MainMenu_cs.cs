@@ -156,6 +156,7 @@ public class MainMenu : MonoBehaviour
 			if(si[dif]>0 && lss[dif]<si[dif]){
 				isAllReported++;
 				Social.ReportScore(si[dif], lb[dif],OnReportScore);
+				PlayerPrefs.SetInt("lastSubmittedScore"+dif, (int)si[dif]);
 			}
 		}
 		

@@ -82,6 +82,7 @@ public class Leaderboards : MonoBehaviour
 			if(score[c]>0 && (prev[c]<score[c]) )
 			{
 				Social.ReportScore(score[c], ID[c], OnReportScore);
+				PlayerPrefs.SetInt("lastSubmittedScore"+c, (int)score[c]);
 				yield return new WaitForSeconds(0.5f);
 			}	
 		}
