@@ -20,12 +20,13 @@ namespace UnityEngine
 		public static string LastLevel { get { return Application.loaded; } }
 		public static IReadOnlyList<string> Logs { get { return Debug.logs; } }
 		public static IReadOnlyList<string> Errors { get { return Debug.errors; } }
+		public static IReadOnlyList<Texture> Drawn { get { return GUI.drawn; } } // what OnGUI drew in the last frame
 
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray()) Kill(go);
 			objects.Clear(); destroyQueue.Clear(); Coroutine.running.Clear();
-			Resources.assets.Clear(); PlayerPrefs.values.Clear(); Debug.logs.Clear(); Debug.errors.Clear();
+			Resources.assets.Clear(); PlayerPrefs.values.Clear(); Debug.logs.Clear(); Debug.errors.Clear(); GUI.drawn.Clear();
 			Time.timeD = Time.realD = 0; Time.deltaTime = 0; Time.timeScale = 1; Time.frameCount = 0;
 			Input.button = Input.buttonPrev = Input.buttonDown = false; Input.mousePosition = Vector3.zero;
 			Input.keys.Clear(); Input.keysPrev.Clear(); Input.axes.Clear(); Input.keysDown.Clear();
@@ -81,6 +82,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray())
 				foreach (Component c in go.comps.ToArray())
 					if (go.Live && !c.destroyed && (!(c is Behaviour b) || b.on)) c.EngineUpdate();
+			GUI.drawn.Clear();
 			Each("OnGUI");
 			foreach (var d in destroyQueue.ToArray())
 				if (d.time <= Time.timeD + 1e-6) { destroyQueue.Remove(d); Kill(d.obj); }

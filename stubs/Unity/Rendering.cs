@@ -1,5 +1,6 @@
 // Part of the Unity stand-in: drawing is not rebuilt. TextMesh, renderers and materials keep the values the scripts
-// set (text, colours, offsets); GUI draws nothing; Camera maps the screen onto its view for picking.
+// set (text, colours, offsets); GUI draws nothing (Host.Drawn shows what it was given); Camera maps the screen onto
+// its view for picking.
 using System;
 using System.Collections.Generic;
 
@@ -109,7 +110,8 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static void DrawTexture(Rect position, Texture image) { }
+		internal static readonly List<Texture> drawn = new List<Texture>();
+		public static void DrawTexture(Rect position, Texture image) { drawn.Add(image); }
 	}
 
 	// A perspective camera looking along its transform's forward; the screen is Screen.width x Screen.height pixels.
