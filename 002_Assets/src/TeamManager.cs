@@ -1124,6 +1124,10 @@ public void StartConfirmWindow(string act){
 			SFXPlay(sfxNoCash);return;
 		}
 	}
+	else if(act == "tSellSoldier"){
+		if(soldierScript)sellPrice=soldierScript.GetSellPrice();
+		else if(sentryGunScript)sellPrice=sentryGunScript.GetSellPrice();
+	}
 	confirmAction=act;
 	if(MUI_data.Get(6)==false && act!="tAbortMission"){ButtonYes(); return;}
 	confirmWindow.SetActive(true);
