@@ -53,7 +53,7 @@ public static class Program
 		foreach (TextMesh t in (TextMesh[])Resources.FindObjectsOfTypeAll(typeof(TextMesh)))
 			Console.WriteLine(t.name + ": " + t.text);
 		Console.WriteLine("Cash: " + GlobalUtilities.getCurrentCash());
-		Console.WriteLine("Ad controller: " + (AdJpController.Instance ? AdJpController.Instance.curScreen + " " + string.Join(", ", AdJpController.Instance.requests) : "none"));
+		Console.WriteLine("Ads asked: " + (AdJpController.Instance ? string.Join(", ", AdJpController.Instance.requests) : "none"));
 		foreach (string e in Host.Errors) Console.WriteLine("Error: " + e);
 	}
 
