@@ -6,8 +6,7 @@ namespace UnityEngine
 {
 	public class AnimationState
 	{
-		public string name;
-		public float speed = 1f, time, length = 1f;
+		public float speed = 1f, time;
 		internal bool playing;
 	}
 
@@ -19,12 +18,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!states.TryGetValue(name, out AnimationState s)) states[name] = s = new AnimationState { name = name };
+				if (!states.TryGetValue(name, out AnimationState s)) states[name] = s = new AnimationState();
 				return s;
 			}
 		}
 
-		public bool isPlaying { get { foreach (AnimationState s in states.Values) if (s.playing) return true; return false; } }
 		public bool IsPlaying(string name) { return states.TryGetValue(name, out AnimationState s) && s.playing; }
 
 		// As in Unity, the other states stop and rewind; the named one keeps its time if it was already playing.
@@ -36,19 +34,13 @@ namespace UnityEngine
 			return true;
 		}
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void Stop() { foreach (AnimationState s in states.Values) { s.playing = false; s.time = 0; } }
 
 		internal override void EngineUpdate()
 		{
 			foreach (AnimationState s in states.Values) if (s.playing) s.time += Time.deltaTime * s.speed;
 		}
 
-		internal override void CopyFrom(Component source)
-		{
-			base.CopyFrom(source);
-			states = new Dictionary<string, AnimationState>();
-			foreach (AnimationState s in ((Animation)source).states.Values)
-				states[s.name] = new AnimationState { name = s.name, speed = s.speed, time = s.time, length = s.length, playing = s.playing };
-		}
+		// A copy starts with fresh states, as Unity's (states are not serialized).
+		internal override void CopyFrom(Component source) { base.CopyFrom(source); states = new Dictionary<string, AnimationState>(); }
 	}
 }

@@ -1,20 +1,18 @@
 // Part of the Unity stand-in: sound is not played. AudioSource keeps what the scripts set and tells whether a clip
-// is playing: from Play until Stop, or until a clip of known length has run out (not looping).
+// is playing: from Play until Stop, or until a clip of known length has run out.
 namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		float len;
 		// Host-facing (Unity makes clips from assets): a clip with a name and a length in seconds (0: unknown, never ends).
-		public AudioClip(string name, float length) { this.name = name; len = length; }
-		public float length { get { return len; } }
+		public AudioClip(string name, float length) { this.name = name; this.length = length; }
+		public float length { get; }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop;
 		bool playing;
 		float played;
 
@@ -26,7 +24,7 @@ namespace UnityEngine
 		{
 			if (!playing) return;
 			played += Time.deltaTime * pitch;
-			if (!loop && clip != null && clip.length > 0 && played >= clip.length) playing = false;
+			if (clip != null && clip.length > 0 && played >= clip.length) playing = false;
 		}
 	}
 }

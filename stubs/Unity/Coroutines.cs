@@ -1,19 +1,17 @@
-// Stand-in for Unity's coroutines (Coroutine, YieldInstruction, WaitForSeconds): Host resumes them each frame after
+// Stand-in for Unity's coroutines (Coroutine, WaitForSeconds): Host resumes them each frame after
 // Update. Holds only what the scripts call; runs headless.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal static readonly List<Coroutine> running = new List<Coroutine>();
 		readonly MonoBehaviour owner;

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool self = true, keep, asset;
 		Transform t;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject(string name) : this(name, true) { }
 		internal GameObject(string name, bool live)
@@ -28,11 +27,9 @@ namespace UnityEngine
 		internal bool IsAsset { get { return asset || t.p != null && t.p.gameObject.IsAsset; } }
 		internal bool Live { get { return !destroyed && !IsAsset && activeInHierarchy; } }
 
-		public Renderer renderer { get { return GetComponent(typeof(Renderer)) as Renderer; } }
-		public AudioSource audio { get { return GetComponent(typeof(AudioSource)) as AudioSource; } }
-		public Animation animation { get { return GetComponent(typeof(Animation)) as Animation; } }
-		public Collider collider { get { return GetComponent(typeof(Collider)) as Collider; } }
-		public Camera camera { get { return GetComponent(typeof(Camera)) as Camera; } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		internal Component Attach(Component c) { c.go = this; comps.Add(c); return c; }
 
@@ -72,7 +69,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { Host.Send(this, methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Host.Send(this, methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Host.Send(this, methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Host.Send(this, methodName, value, options); }
 
 		public static GameObject Find(string name)
 		{

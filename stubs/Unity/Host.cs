@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static bool QuitAsked { get { return Application.quit; } }
 		public static IReadOnlyList<string> OpenedURLs { get { return Application.urls; } }
 		public static string LastLevel { get { return Application.loaded; } }
-		public static IReadOnlyList<string> Logs { get { return Debug.logs; } }
 		public static IReadOnlyList<string> Errors { get { return Debug.errors; } }
 		public static IReadOnlyList<Texture> Drawn { get { return GUI.drawn; } } // what OnGUI drew in the last frame
 
@@ -26,12 +25,11 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray()) Kill(go);
 			objects.Clear(); destroyQueue.Clear(); Coroutine.running.Clear();
-			Resources.assets.Clear(); PlayerPrefs.values.Clear(); Debug.logs.Clear(); Debug.errors.Clear(); GUI.drawn.Clear();
+			Resources.assets.Clear(); PlayerPrefs.values.Clear(); Debug.errors.Clear(); GUI.drawn.Clear();
 			Time.timeD = Time.realD = 0; Time.deltaTime = 0; Time.timeScale = 1; Time.frameCount = 0;
 			Input.button = Input.buttonPrev = Input.buttonDown = false; Input.mousePosition = Vector3.zero;
 			Input.keys.Clear(); Input.keysPrev.Clear(); Input.axes.Clear(); Input.keysDown.Clear();
 			Application.pending = Application.loaded = null; Application.quit = false; Application.urls.Clear();
-			Application.targetFrameRate = -1; Screen.sleepTimeout = -2;
 			SetScreen(1280, 720);
 		}
 

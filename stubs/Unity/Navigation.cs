@@ -2,8 +2,8 @@
 // over x and z at its speed, facing where it walks, until it arrives or is stopped; every path is straight and complete.
 namespace UnityEngine
 {
-	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum ObstacleAvoidanceType { LowQualityObstacleAvoidance, HighQualityObstacleAvoidance }
+	public enum NavMeshPathStatus { PathComplete, PathInvalid }
 
 	public sealed class NavMeshPath
 	{

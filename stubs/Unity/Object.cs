@@ -24,17 +24,11 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 
-		// A copy of a non-GameObject asset (Material...); parts override where a shallow copy would share state.
-		internal virtual Object Copy() { return (Object)MemberwiseClone(); }
-
-		public static Object Instantiate(Object original) { return Clone(original, null, default(Quaternion)); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
-
-		static Object Clone(Object original, Vector3? pos, Quaternion rot)
+		// The scripts instantiate only GameObjects.
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject go = original as GameObject ?? (original as Component)?.gameObject;
-			if (go == null) { Object o = original.Copy(); o.name = original.name + "(Clone)"; o.destroyed = false; return o; }
+			var go = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = CloneTree(go, map);
 			copy.name = go.name + "(Clone)";
@@ -42,15 +36,14 @@ namespace UnityEngine
 				if (pair.Value is MonoBehaviour mb) { CopyFields(pair.Key, mb, mb.GetType(), map, 0); mb.on = ((MonoBehaviour)pair.Key).on; }
 				else if (pair.Value is Component c && !(c is Transform)) c.CopyFrom((Component)pair.Key);
 			Transform t = copy.transform;
-			t.lp = go.transform.position; t.lr = go.transform.rotation; t.ls = go.transform.lossyScale;
-			if (pos.HasValue) { t.lp = pos.Value; t.lr = rot; }
+			t.lp = position; t.lr = rotation; t.ls = go.transform.lossyScale;
 			copy.Activate();
-			return original is Component ? map[original] : copy;
+			return copy;
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, self = src.self };
+			var go = new GameObject(src.name, false) { tag = src.tag, self = src.self };
 			map[src] = go;
 			Transform s = src.transform, t = go.transform;
 			map[s] = t;
@@ -64,12 +57,10 @@ namespace UnityEngine
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 		static FieldInfo[] Serialized(Type type)
 		{
-			if (fieldCache.TryGetValue(type, out FieldInfo[] fs)) return fs;
-			var list = new List<FieldInfo>();
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && (f.IsPublic ? !f.IsDefined(typeof(NonSerializedAttribute), true) : f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType)) list.Add(f);
-			return fieldCache[type] = list.ToArray();
+			if (!fieldCache.TryGetValue(type, out FieldInfo[] fs))
+				fieldCache[type] = fs = Array.FindAll(type.GetFields(BindingFlags.Instance | BindingFlags.Public),
+					f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), true) && Serializable(f.FieldType));
+			return fs;
 		}
 
 		static bool Serializable(Type t)
@@ -119,7 +110,4 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type) { return Host.Find(type, false); }
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 }

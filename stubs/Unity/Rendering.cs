@@ -6,45 +6,35 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
+	public class Shader : Object { }
 
-	public class Texture : Object
-	{
-		public int width, height;
-	}
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
-		Color[] pixels;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+		readonly Color[] pixels;
+		readonly int width;
+		public Texture2D(int width, int height) { this.width = width; pixels = new Color[width * height]; }
 		public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
 		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
 		public void Apply() { }
-		internal override Object Copy() { var t = (Texture2D)base.Copy(); t.pixels = (Color[])pixels.Clone(); return t; }
 	}
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		public Shader shader;
-		public Texture mainTexture;
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 		public Material(Material source)
 		{
-			name = source.name; shader = source.shader; mainTexture = source.mainTexture;
+			name = source.name;
 			colors = new Dictionary<string, Color>(source.colors);
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 		}
-		internal override Object Copy() { return new Material(this); }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
 		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.white; }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
 		public Vector2 GetTextureOffset(string propertyName) { return offsets.TryGetValue(propertyName, out Vector2 o) ? o : Vector2.zero; }
 	}
@@ -93,10 +83,7 @@ namespace UnityEngine
 					foreach (string l in lines) longest = Math.Max(longest, l.Length);
 					size = new Vector3(longest * 0.5f, lines.Length, 0);
 				}
-				var b = new Bounds(transform.TransformPoint(Vector3.zero), Vector3.zero);
-				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2 & 1) - 0.5f))));
-				return b;
+				return transform.WorldBox(Vector3.zero, size);
 			}
 		}
 	}
@@ -117,20 +104,8 @@ namespace UnityEngine
 	// A perspective camera looking along its transform's forward; the screen is Screen.width x Screen.height pixels.
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
-
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
-					if (go.camera != null && go.camera.enabled) return go.camera;
-				return null;
-			}
-		}
-
-		float TanHalf { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
-		float Aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
+		const float TanHalf = 0.577350269f; // tan(30 degrees): Unity's default field of view, 60 degrees
+		float Aspect { get { return (float)Screen.width / Screen.height; } }
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11 }
-	public enum KeyCode { None = 0, Escape = 27, C = 99, D = 100 }
+	public enum KeyCode { Escape = 27, C = 99, D = 100 }
 
 	public static class Application
 	{
@@ -28,7 +28,7 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float timeScale = 1f;
 		public static float realtimeSinceStartup { get { return (float)realD; } }
-		public static int frameCount { get; internal set; }
+		internal static int frameCount;
 	}
 
 	public static class Input
@@ -78,10 +78,10 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		internal static readonly List<string> logs = new List<string>(), errors = new List<string>();
+		internal static readonly List<string> errors = new List<string>();
 		public static bool isDebugBuild { get { return false; } }
-		public static void Log(object message) { logs.Add(message + ""); }
-		public static void LogError(object message) { logs.Add(message + ""); errors.Add(message + ""); }
+		public static void Log(object message) { }
+		public static void LogError(object message) { errors.Add(message + ""); }
 	}
 
 	public static class Resources

@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal Quaternion lr = Quaternion.identity;
 		internal Transform p;
 		internal readonly List<Transform> kids = new List<Transform>();
-		internal Transform() { }
 
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
@@ -37,6 +36,15 @@ namespace UnityEngine
 		{
 			Vector3 l = Quaternion.Inverse(rotation) * (v - position), s = lossyScale;
 			return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
+		}
+
+		// The world box around a local box (its eight corners transformed).
+		internal Bounds WorldBox(Vector3 center, Vector3 size)
+		{
+			var b = new Bounds(TransformPoint(center), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+				b.Encapsulate(TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2 & 1) - 0.5f))));
+			return b;
 		}
 
 		public Transform parent
@@ -75,7 +83,7 @@ namespace UnityEngine
 		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, Vector3.up);
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
 		}
 		public void Rotate(float xAngle, float yAngle, float zAngle) { lr = lr * Quaternion.Euler(xAngle, yAngle, zAngle); }
 		public void Rotate(Vector3 axis, float angle) { lr = lr * Quaternion.AngleAxis(angle, axis); }
