@@ -9,23 +9,20 @@ public static class Program
 	public static void Main()
 	{
 		Host.Reset();
-		TextMesh cash = null, reward = null;
 		Host.SceneBuilder = level =>
 		{
 			if (level != "starter") return;
 			GameObject menu = new GameObject("MainMenu");
 			menu.SetActive(false);
-			cash = Text("CashText", menu, "$0");
+			menu.AddComponent<MainMenu>().cashText = Text("CashText", menu, "$0");
 			GameObject title = new GameObject("Title");
 			title.transform.parent = menu.transform;
 			title.AddComponent<TextMesh>().text = "tPlay";
 			title.AddComponent<ch>();
-			MainMenu mainMenu = menu.AddComponent<MainMenu>();
-			mainMenu.cashText = cash;
 			menu.AddComponent<FadeInOut>();
 			GameObject popup = new GameObject("DailyReward");
 			popup.transform.parent = menu.transform;
-			reward = Text("RewardText", popup, "tDailyReward");
+			TextMesh reward = Text("RewardText", popup, "tDailyReward");
 			reward.gameObject.AddComponent<ch>();
 			DailyReward daily = popup.AddComponent<DailyReward>();
 			daily.text = reward;
@@ -53,7 +50,7 @@ public static class Program
 		foreach (TextMesh t in (TextMesh[])Resources.FindObjectsOfTypeAll(typeof(TextMesh)))
 			Console.WriteLine(t.name + ": " + t.text);
 		Console.WriteLine("Cash: " + GlobalUtilities.getCurrentCash());
-		Console.WriteLine("Ads asked: " + (AdJpController.Instance ? string.Join(", ", AdJpController.Instance.requests) : "none"));
+		Console.WriteLine("Ads asked: " + string.Join(", ", AdJpController.Instance.requests));
 		foreach (string e in Host.Errors) Console.WriteLine("Error: " + e);
 	}
 

@@ -21,21 +21,17 @@ namespace OnePF
 		public List<Purchase> GetAllPurchases() { return purchases; }
 	}
 
-	public class Options
-	{
-	}
+	public class Options { }
 
 	public static class OpenIABEventManager
 	{
 		public static event Action billingSupportedEvent;
 		public static event Action<Inventory> queryInventorySucceededEvent;
-		public static event Action<string> queryInventoryFailedEvent;
 		public static event Action<Purchase> purchaseSucceededEvent;
 		public static event Action<int, string> purchaseFailedEvent;
 
 		internal static void BillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
 		internal static void QueryInventorySucceeded(Inventory inventory) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(inventory); }
-		internal static void QueryInventoryFailed(string error) { if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error); }
 		internal static void PurchaseSucceeded(Purchase purchase) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase); }
 		internal static void PurchaseFailed(int code, string error) { if (purchaseFailedEvent != null) purchaseFailedEvent(code, error); }
 	}
@@ -44,26 +40,19 @@ namespace OnePF
 	{
 		public static bool PayForTesting;
 		public static readonly List<Purchase> Owned = new List<Purchase>();
-		static bool bound;
 
-		public static void init(Options options)
-		{
-			bound = true;
-			OpenIABEventManager.BillingSupported();
-		}
+		public static void init(Options options) { OpenIABEventManager.BillingSupported(); }
 
-		public static void unbindService() { bound = false; }
+		public static void unbindService() { }
 
 		public static void queryInventory(string[] skus)
 		{
-			if (!bound) OpenIABEventManager.QueryInventoryFailed("Billing service is not bound");
-			else OpenIABEventManager.QueryInventorySucceeded(new Inventory(Owned.FindAll(p => Array.IndexOf(skus, p.Sku) >= 0)));
+			OpenIABEventManager.QueryInventorySucceeded(new Inventory(Owned.FindAll(p => Array.IndexOf(skus, p.Sku) >= 0)));
 		}
 
 		public static void purchaseProduct(string sku)
 		{
-			if (!bound) OpenIABEventManager.PurchaseFailed(6, "Billing service is not bound");
-			else if (Owned.Exists(p => p.Sku == sku)) OpenIABEventManager.PurchaseFailed(7, "Item already owned");
+			if (Owned.Exists(p => p.Sku == sku)) OpenIABEventManager.PurchaseFailed(7, "Item already owned");
 			else if (!PayForTesting) OpenIABEventManager.PurchaseFailed(1, "Not paid");
 			else
 			{

@@ -1,29 +1,15 @@
 // Stand-in for Unity's script runtime (Boo.Lang.dll, UnityScript.Lang.dll): holds only what the scripts call.
-using System;
 using System.Collections.Generic;
 
 namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		// Boo's ==: same object or both null, numbers by value, else Equals (which a destroyed Unity object may override)
+		// Boo's ==: same object or both null, else Equals (which a destroyed Unity object overrides)
 		public static bool EqualityOperator(object lhs, object rhs)
 		{
-			if (lhs == rhs) return true;
-			if (lhs == null) return rhs.Equals(lhs);
-			if (rhs == null) return lhs.Equals(rhs);
-			if (IsNumber(lhs) && IsNumber(rhs))
-				return IsReal(lhs) || IsReal(rhs) ? Convert.ToDouble(lhs) == Convert.ToDouble(rhs) : Convert.ToDecimal(lhs) == Convert.ToDecimal(rhs);
-			return lhs.Equals(rhs);
+			return lhs == rhs || (lhs != null ? lhs.Equals(rhs) : rhs.Equals(lhs));
 		}
-
-		static bool IsNumber(object o)
-		{
-			TypeCode c = Type.GetTypeCode(o.GetType());
-			return c >= TypeCode.SByte && c <= TypeCode.Decimal;
-		}
-
-		static bool IsReal(object o) { return o is float || o is double; }
 	}
 }
 

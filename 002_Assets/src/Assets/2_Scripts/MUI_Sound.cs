@@ -13,7 +13,7 @@ public class MUI_Sound : MonoBehaviour
 
 	public static void Play(int i)
 	{
-		if (!instance || !MUI_data.Get(4) || i >= instance.sound.Length)
+		if (!instance || !MUI_data.Get(4))
 		{
 			return;
 		}

@@ -125,19 +125,18 @@ public class MissionManager : MonoBehaviour {
 	// keeps the battle camera's rig over the battlefield (the spots and spawners), less far out when zoomed out
 	public static void ClampCamera (Transform tr, float zoom){
 		float minX = float.MaxValue, maxX = float.MinValue, minZ = float.MaxValue, maxZ = float.MinValue;
-		foreach(Object o in FindObjectsOfType(typeof(Spot))) Grow(((Component)o).transform.position, ref minX, ref maxX, ref minZ, ref maxZ);
-		foreach(Object o in FindObjectsOfType(typeof(Spawner))) Grow(((Component)o).transform.position, ref minX, ref maxX, ref minZ, ref maxZ);
+		foreach(System.Type t in new System.Type[] { typeof(Spot), typeof(Spawner) })
+			foreach(Object o in FindObjectsOfType(t)) {
+				Vector3 s = ((Component)o).transform.position;
+				minX = Mathf.Min(minX, s.x); maxX = Mathf.Max(maxX, s.x);
+				minZ = Mathf.Min(minZ, s.z); maxZ = Mathf.Max(maxZ, s.z);
+			}
 		if(minX > maxX) return;
 		float m = 6f + (20f - zoom) * 0.5f;
 		Vector3 p = tr.position;
 		p.x = Mathf.Clamp(p.x, minX - m, maxX + m);
 		p.z = Mathf.Clamp(p.z, minZ - m, maxZ + m);
 		tr.position = p;
-	}
-	
-	static void Grow (Vector3 p, ref float minX, ref float maxX, ref float minZ, ref float maxZ){
-		minX = Mathf.Min(minX, p.x); maxX = Mathf.Max(maxX, p.x);
-		minZ = Mathf.Min(minZ, p.z); maxZ = Mathf.Max(maxZ, p.z);
 	}
 	
 	// missions and saved results

@@ -17,7 +17,6 @@ public class ShopEvents : MonoBehaviour
 	{
 		OnePF.OpenIABEventManager.billingSupportedEvent+=OnBillingSupported;
 		OnePF.OpenIABEventManager.queryInventorySucceededEvent+=OnQueryInventorySucceeded;
-		OnePF.OpenIABEventManager.queryInventoryFailedEvent+=OnQueryInventoryFailed;
 		OnePF.OpenIABEventManager.purchaseSucceededEvent+=OnPurchaseSucceeded;
 		OnePF.OpenIABEventManager.purchaseFailedEvent+=OnPurchaseFailed;
 		OnePF.OpenIAB.init(new OnePF.Options());
@@ -37,7 +36,6 @@ public class ShopEvents : MonoBehaviour
 	{
 		OnePF.OpenIABEventManager.billingSupportedEvent-=OnBillingSupported;
 		OnePF.OpenIABEventManager.queryInventorySucceededEvent-=OnQueryInventorySucceeded;
-		OnePF.OpenIABEventManager.queryInventoryFailedEvent-=OnQueryInventoryFailed;
 		OnePF.OpenIABEventManager.purchaseSucceededEvent-=OnPurchaseSucceeded;
 		OnePF.OpenIABEventManager.purchaseFailedEvent-=OnPurchaseFailed;
 		OnePF.OpenIAB.unbindService();
@@ -54,11 +52,6 @@ public class ShopEvents : MonoBehaviour
 	{
 		foreach(OnePF.Purchase item in inventory.GetAllPurchases())
 			((ShopManager)GetComponent(typeof(ShopManager))).ProcessPurchase(item);
-	}
-
-	private void OnQueryInventoryFailed(string error)
-	{
-		Debug.Log("Query inventory failed: "+error);
 	}
 
 	private void OnPurchaseSucceeded(OnePF.Purchase item)

@@ -20,7 +20,7 @@ public class MUI_data
 
 	public static void SetFloat(int i, float volume)
 	{
-		PlayerPrefs.SetFloat("MUI_dataF" + i, Mathf.Clamp(volume, 0, 1));
+		PlayerPrefs.SetFloat("MUI_dataF" + i, volume);
 	}
 
 	public static void Save()

@@ -17,7 +17,7 @@ public class Trl
 		for (int i = 1; i < lines.Length; i++)
 		{
 			string[] cells = lines[i].Replace("\\n", "\n").Split('\t');
-			if (cells[0].Length > 0) table[cells[0]] = cells;
+			table[cells[0]] = cells;
 		}
 	}
 
@@ -26,9 +26,8 @@ public class Trl
 		if (table == null) Init();
 		string[] cells;
 		if (key == null || !table.TryGetValue(key, out cells)) return key;
-		int l = Array.IndexOf(languages, PlayerPrefs.HasKey("Language") ? PlayerPrefs.GetString("Language") : "EN");
-		if (l > 0 && l < cells.Length && cells[l].Length > 0) return cells[l];
-		return cells.Length > 1 && cells[1].Length > 0 ? cells[1] : key;
+		int l = Array.IndexOf(languages, PlayerPrefs.GetString("Language"));
+		return l > 0 && cells[l].Length > 0 ? cells[l] : cells[1];	// else English
 	}
 
 	public static void SetLanguage(string code)
