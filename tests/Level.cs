@@ -1,36 +1,34 @@
-// Level helper: ready
 // The battle tests' shared helper: builds a level as its scene holds it, with the prefabs and resources it uses.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class Level
 {
-	public static GameObject team, scripts, soldier, zombie, dog, raven, drone;
+	public static GameObject team, zombie, dog;
 	public static TeamManager tm;
 	public static MonsterScript ms;
 	public static WaveManager wm;
-	public static Camera cam, camUI;
+	public static Camera cam;
 	public static GameObject[] spots;
 	public static Spawner[] spawners;
 	public static RewardManager reward;
 	public static Bulldozer bulldozer;
 	public static APC apc;
 	public static ActiveBanner banner;
-	public static SetupSoldier[] setups;
 	// interface objects by name: the buttons made in Build ("s1".."s21", "Recruit", "Yes"...), "Confirm", "WaveText"...
 	public static readonly Dictionary<string, GameObject> ui = new Dictionary<string, GameObject>();
 
-	// kinds: name price hp, gun: delay damage range accuracy rounds, flags: G grenades, M molotovs, D dynamite, g M16
-	// grenades, r bazooka, h hit range, c chainsaw, m melee, e electro, n napalm, b bird hunter, i immune to throwers,
-	// d decoy, v civil, S sentry gun (F flamethrower, T tesla)
+	static SetupSoldier[] setups;
+	// kinds: name price hp, gun: delay damage range accuracy rounds, flags (of the kinds the tests recruit): G grenades,
+	// M molotovs, D dynamite, d decoy, S sentry gun (F flamethrower, T tesla)
 	static readonly string[] kinds = {
-		"Rifleman 100 100 .9 50 7 .5 6 G", "Gunner 200 120 .3 40 8 .4 30 G", "M16 300 120 .3 45 9 .5 30 Gg",
-		"Shotgunner 250 150 1 150 5 .3 6 hM", "Assault 350 150 .5 80 8 .5 10 GM", "Sniper 400 100 2 300 14 1 5 D",
+		"Rifleman 100 100 .9 50 7 .5 6 G", "Gunner 200 120 .3 40 8 .4 30 G", "M16 300 120 .3 45 9 .5 30 G",
+		"Shotgunner 250 150 1 150 5 .3 6 M", "Assault 350 150 .5 80 8 .5 10 GM", "Sniper 400 100 2 300 14 1 5 D",
 		"MachineGunner 500 200 .1 30 9 .4 100 G", "SentryGun 600 0 .2 40 10 1 -1 S", "FlameTurret 800 0 .5 30 5 1 -1 SF",
-		"Flamer 600 150 .5 30 4 1 -1 n", "Chainsaw 300 200 .2 60 2.5 1 -1 c", "TeslaTurret 1000 0 1 100 8 1 -1 ST",
-		"Bazooka 700 120 3 400 14 1 1 r", "Butcher 400 250 .8 200 2 1 -1 m", "Taser 500 150 1 100 6 1 -1 e",
-		"HeavyTurret 900 0 .5 100 10 1 -1 S", "Butcher2 600 300 .6 300 2 1 -1 m", "Decoy 150 500 1 0 1 1 -1 d",
-		"TVMan 0 300 1 0 1 1 -1 v", "Hunter 500 120 .7 80 10 .7 8 b", "Swatter 500 200 .5 100 2 1 -1 mi" };
+		"Flamer 600 150 .5 30 4 1 -1", "Chainsaw 300 200 .2 60 2.5 1 -1", "TeslaTurret 1000 0 1 100 8 1 -1 ST",
+		"Bazooka 700 120 3 400 14 1 1", "Butcher 400 250 .8 200 2 1 -1", "Taser 500 150 1 100 6 1 -1",
+		"HeavyTurret 900 0 .5 100 10 1 -1 S", "Butcher2 600 300 .6 300 2 1 -1", "Decoy 150 500 1 0 1 1 -1 d",
+		"TVMan 0 300 1 0 1 1 -1", "Hunter 500 120 .7 80 10 .7 8", "Swatter 500 200 .5 100 2 1 -1" };
 
 	// resets the host and the game's statics, sets the mission and upgrades, builds the level, runs 3 frames
 	public static void Start(int difficulty = 0, int mission = 1, params int[] upgrades) { Reset(difficulty, mission, upgrades); Load(); }
@@ -95,7 +93,6 @@ public static class Level
 	}
 	static GameObject Gren(string name, int type, bool fire = false)
 	{ var g = Blank(name); var c = g.AddComponent<Grenade>(); c.upgradeable = type; c.setFire = fire; return g; }
-	static GameObject Missile(string name) { var g = Blank(name); g.AddComponent<Missile>(); return g; }
 	static GameObject Anim(string name, GameObject parent) { var g = Go(name, parent); g.AddComponent<Animation>(); return g; }
 
 	static void Prefabs()
@@ -107,7 +104,7 @@ public static class Level
 		setups = new SetupSoldier[kinds.Length];
 		for (int i = 0; i < kinds.Length; i++) setups[i] = Setup(kinds[i].Split(' '));
 
-		soldier = Prefab("Soldier", "Soldier"); soldier.tag = "soldier";
+		var soldier = Prefab("Soldier", "Soldier"); soldier.tag = "soldier";
 		var setup = new SetupClass { character = Anim("character", soldier), Body = Go("Body", soldier), Helmet = Go("Helmet", soldier),
 			ShieldHandle = Go("ShieldHandle", soldier).transform, GunHandle = Go("GunHandle", soldier).transform };
 		var range = Go("GrenadeRange", soldier); var sel = Go("Selection", soldier);
@@ -126,10 +123,10 @@ public static class Level
 
 		dog = Prefab("ZombieDog", "ZombieDog"); var bones = Anim("bones", dog); dog.AddComponent<NavMeshAgent>();
 		var d = dog.AddComponent<ZombieDogBehaviour>(); d.blood = blood; d.bones = bones; d.firePrefab = fire;
-		raven = Blank("Raven"); Host.Register("Raven", raven);
-		drone = Prefab("Drone", "Drone"); var barrel = new[] { Go("b1", drone).transform, Go("b2", drone).transform };
+		Host.Register("Raven", Blank("Raven"));
+		var drone = Prefab("Drone", "Drone"); var barrel = new[] { Go("b1", drone).transform, Go("b2", drone).transform };
 		drone.AddComponent<AudioSource>();
-		var dr = drone.AddComponent<Drone>(); dr.barrel = barrel; dr.firePrefab = fire; dr.rocketPrefab = Missile("Rocket");
+		var dr = drone.AddComponent<Drone>(); dr.barrel = barrel; dr.firePrefab = fire; dr.rocketPrefab = Blank("Rocket").AddComponent<Missile>().gameObject;
 		Host.Register("PoliceLights", Blank("PoliceLights"));
 		Host.Register("Materials/select", new Material((Shader)null) { name = "select" });
 		Host.Register("Materials/select_hex", new Material((Shader)null) { name = "select_hex" });
@@ -138,20 +135,14 @@ public static class Level
 	static SetupSoldier Setup(string[] k)
 	{
 		System.Func<int, float> f = i => float.Parse(k[i], System.Globalization.CultureInfo.InvariantCulture);
-		System.Func<char, bool> h = k[8].Contains;
+		System.Func<char, bool> h = c => k.Length > 8 && k[8].Contains(c);
 		var gun = Prefab("Gun" + k[0]); var fake = Go("missileFake", gun); fake.AddComponent<MeshRenderer>(); gun.AddComponent<AudioSource>();
 		var g = gun.AddComponent<Gun>(); g.gunName = k[0]; g.fire = Go("fire", gun); g.missileFake = fake;
 		g.delay = f(3); g.damage = f(4); g.range = f(5); g.accuracy = f(6); g.maxRounds = g.rounds = (int)f(7);
-		g.hitRange = h('h') ? 1.5f : 0; g.chainsaw = h('c'); g.melee = h('m') || g.chainsaw;
-		g.electro = h('e'); g.napalm = h('n');
 		var st = new SetupSoldier { myName = k[0], price = (int)f(1), hp = f(2), gun = gun, grenades = h('G') ? 2 : 0,
-			molotov = h('M') ? 2 : 0, dynamite = h('D') ? 2 : 0, decoy = h('d'), civil = h('v'),
-			immuneToThrowers = h('i'), birdHunter = h('b'), sentryGun = h('S'), grenadeDelay = 5 };
-		if (h('r')) st.missile = Missile("Rocket" + k[0]);
-		if (h('g')) st.grenadePrefab = Missile("M16Grenade");
+			molotov = h('M') ? 2 : 0, dynamite = h('D') ? 2 : 0, decoy = h('d'), sentryGun = h('S') };
 		if (!st.sentryGun) return st;
 		var sg = st.sentryGunPrefab = Prefab("Sentry" + k[0]); gun.transform.parent = sg.transform; var sgSel = Go("Selection", sg);
-		sg.AddComponent<AudioSource>();
 		var sc = sg.AddComponent<SentryGun>(); sc.gun = gun; sc.myName = k[0]; sc.selection = sgSel;
 		sc.flamethrower = h('F'); sc.tesla = h('T');
 		return st;
@@ -179,13 +170,13 @@ public static class Level
 		team = Go("Team"); team.transform.position = new Vector3(6, 0, 0); team.transform.eulerAngles = new Vector3(0, 270, 0);
 		var pc = Go("Main Camera", team, "MainCamera"); pc.transform.localPosition = new Vector3(0, 11, 0);
 		pc.transform.localEulerAngles = new Vector3(57.2f, 0, 0); cam = pc.AddComponent<Camera>();
-		var cu = Go("UICamera"); cu.transform.position = new Vector3(0, 1000, 0); camUI = cu.AddComponent<Camera>();
+		var cu = Go("UICamera"); cu.transform.position = new Vector3(0, 1000, 0);
 		var root = Go("UI", cu);
-		scripts = Go("Scripts");
+		var scripts = Go("Scripts");
 		team.AddComponent<AudioSource>(); team.AddComponent<FadeInOut>();
 		ms = team.AddComponent<MonsterScript>();
 		tm = team.AddComponent<TeamManager>(); Sounds(tm);
-		tm.cam = cam; tm.camUI = camUI; tm.pCamera = pc.transform; tm.setupSoldier = setups; tm.scripts = scripts; tm.UI = root;
+		tm.cam = cam; tm.camUI = cu.AddComponent<Camera>(); tm.pCamera = pc.transform; tm.setupSoldier = setups; tm.scripts = scripts; tm.UI = root;
 		tm.airstrikeBomb = Gren("Bomb", 5);
 		var confirm = tm.confirmWindow = Text("Confirm", root).gameObject;
 		Btn("Yes", confirm, "ButtonYes", 0, false); Btn("No", confirm, "ButtonNo", 0, false);
@@ -228,7 +219,7 @@ public static class Level
 		reward = rb.AddComponent<RewardManager>(); reward.select = rsel.transform; reward.boxT = rbox.transform; Sounds(reward);
 		bulldozer = Vehicle<Bulldozer>("Bulldozer", "Bulldozer", new Vector3(4, 0, 10));
 		bulldozer.transform.eulerAngles = new Vector3(0, 270, 0);
-		apc = Vehicle<APC>("APC", "Apc", new Vector3(0, 0, -10)); apc.turret = Go("turret", apc.gameObject).transform;
+		apc = Vehicle<APC>("APC", "Apc", new Vector3(0, 0, -10));
 		banner = Vehicle<ActiveBanner>("Banner", "Banner", new Vector3(-5, 0, 8));
 	}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 [System.Serializable]
 public class APC: MonoBehaviour{
@@ -7,7 +6,6 @@ public bool isActivated;
 public float range=12f;
 public float damage=150f;
 public float delay=0.4f;
-public Transform turret;
 private float time;
 private MonsterScript monsterScript;
 
@@ -25,11 +23,6 @@ public void Update(){
 		return;
 	}
 	time=Time.time+delay;
-	if(turret){
-		Vector3 p=t.transform.position;
-		p.y=turret.position.y;
-		turret.LookAt(p);
-	}
 	if(audio && MUI_data.Get(1)){
 		audio.volume=MUI_data.GetFloat(1);
 		audio.Play();

@@ -3,11 +3,8 @@ using UnityEngine;
 [System.Serializable]
 public class zombieSFX : MonoBehaviour
 {
-	[System.NonSerialized]
 	public static bool play;
-	[System.NonSerialized]
 	public static bool boss;
-	[System.NonSerialized]
 	public static Vector3 playPos;
 	public AudioClip[] sfx;
 	public AudioClip sfxBoss;
@@ -23,7 +20,7 @@ public class zombieSFX : MonoBehaviour
 		{
 			return;
 		}
-		((Component)this).transform.position = playPos;
+		transform.position = playPos;
 		audio.clip = boss ? sfxBoss : sfx[UnityEngine.Random.Range(0, sfx.Length)];
 		audio.volume = MUI_data.GetFloat(2);
 		audio.Play();
