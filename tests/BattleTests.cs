@@ -242,7 +242,8 @@ public class BattleTests
 		Assert.Equal(20, s.GetSellPrice());
 	}
 
-	static int NextHit(ZombieBasicBehavior z)
+	// the damage of the next hit a zombie takes, within 3 s
+	internal static int NextHit(ZombieBasicBehavior z)
 	{
 		int hp = z.HP;
 		for (int i = 0; i < 90 && z.HP == hp; i++) Host.Frame();

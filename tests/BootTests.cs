@@ -27,3 +27,23 @@ public class BootTests
 		Assert.Equal("Loading...", screen.GetComponent<TextMesh>().text);
 	}
 }
+
+// the screen tests' makers: an object (under a parent, with a text), and a Button on it sending fun(param) to handler
+public static class Make
+{
+	public static GameObject Obj(string name, GameObject parent = null, string text = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent) go.transform.parent = parent.transform;
+		if (text != null) go.AddComponent<TextMesh>().text = text;
+		return go;
+	}
+
+	public static GameObject Btn(GameObject handler, string fun, int param = 0)
+	{
+		GameObject go = Obj(fun + param, handler);
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<Button>().SetParentFunParam(handler, fun, param);
+		return go;
+	}
+}

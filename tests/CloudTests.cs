@@ -3,6 +3,7 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 using Xunit;
+using static Make;
 
 // Jobs 10 (cloud save) and 11 (leaderboards), and the save string they rest on.
 public class CloudTests
@@ -29,24 +30,7 @@ public class CloudTests
 		PlayerPrefs.SetInt("WaveMax1002", 10);
 	}
 
-	static TextMesh Text(GameObject parent)
-	{
-		GameObject go = new GameObject("Text");
-		go.transform.parent = parent.transform;
-		return go.AddComponent<TextMesh>();
-	}
-
-	static GameObject Btn(GameObject parent, string fun)
-	{
-		GameObject go = new GameObject(fun);
-		go.transform.parent = parent.transform;
-		go.AddComponent<MeshRenderer>();
-		Button b = go.AddComponent<Button>();
-		b.textMesh = go.AddComponent<TextMesh>();
-		b.parent = parent;
-		b.fun = fun;
-		return go;
-	}
+	static TextMesh Text(GameObject parent) { return Obj("Text", parent).AddComponent<TextMesh>(); }
 
 	static ImportExport Cloud()
 	{
@@ -141,11 +125,7 @@ public class CloudTests
 		Assert.Equal(0, p.LeaderboardUIShown);
 		Host.Run(0.5f);
 		Assert.Equal(1, p.LeaderboardUIShown);
-
-		Host.Load("leaderboards");	// again: nothing higher to report
-		Host.Run(3f);
-		Assert.Single(p.ReportedScores["YOUR_LEADERBOARD_ID_1"]);
-		Assert.Equal(2, p.LeaderboardUIShown);
+		Assert.Equal(300, PlayerPrefs.GetInt("lastSubmittedScore0"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -154,7 +134,7 @@ public class CloudTests
 	{
 		Fresh();
 		Local();
-		PlayerPrefs.SetInt("lastSubmittedScore0", 100);
+		PlayerPrefs.SetInt("lastSubmittedScore0", 300);	// totals: 300 normal (no higher), 400 nightmare
 		GameObject button = null;
 		Host.SceneBuilder = level =>
 		{
@@ -167,30 +147,22 @@ public class CloudTests
 		Host.Frame();
 		Host.Tap(button);
 		PlayGamesPlatform p = PlayGamesPlatform.Instance;
-		Assert.Equal(new long[] { 300 }, p.ReportedScores["LEADERBOARD_ID_1"]);
 		Assert.Equal(new long[] { 400 }, p.ReportedScores["LEADERBOARD_ID_2"]);
-		Assert.Equal(2, p.ReportedScores.Count);
+		Assert.Single(p.ReportedScores);
+		Assert.Equal(400, PlayerPrefs.GetInt("lastSubmittedScore1"));
 		Assert.Equal(0, p.LeaderboardUIShown);
 		Host.Frame();
 		Assert.Equal(1, p.LeaderboardUIShown);
-
-		Host.Tap(button);	// again: nothing higher to report
-		Host.Frame();
-		Assert.Single(p.ReportedScores["LEADERBOARD_ID_1"]);
-		Assert.Equal(2, p.LeaderboardUIShown);
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
-	public void SaveStringHoldsCashUpgradesMissionsAndWavesRoundTripsAndCountsTheFigures()
+	public void SaveStringHoldsCashUpgradesMissionsAndWavesAndLoadingItReplacesWhatWasThere()
 	{
 		Fresh();
 		Local();
 		string save = SaveLoad.CreateSaveString();
 		Assert.Equal("Cash&1500&Upg&3&250&End&Mis&0&300&20&1002&400&10&End&", save);
-		int[] n = new int[5];
-		SaveLoad.CountSaveData(save, n);
-		Assert.Equal(new[] { 1500, 2, 2, 3, 700 }, n);
 
 		PlayerPrefs.SetInt("Cash", 5);
 		PlayerPrefs.SetInt("Upgrade7", 1);

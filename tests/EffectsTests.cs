@@ -1,18 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Make;
 
 // Jobs 30 and 31: the screens' and maps' effects and decorations, each on an object as its scene holds it.
 public class EffectsTests
 {
 	class Receiver : MonoBehaviour { public int got = -1; void Pick(int i) { got = i; } }
-
-	static GameObject Make(string name, GameObject parent = null)
-	{
-		var go = new GameObject(name);
-		if (parent) go.transform.parent = parent.transform;
-		return go;
-	}
 
 	static Color Drawn() { return ((Texture2D)Host.Drawn[0]).GetPixel(0, 0); }
 
@@ -26,11 +20,11 @@ public class EffectsTests
 		{
 			cam = new GameObject("Camera");
 			cam.AddComponent<FadeInOut>(); cam.AddComponent<FlashMat>();
-			buttons = Make("Buttons", cam);
-			dialog = Make("Dialog", cam);
-			GameObject ok = Make("ButtonOK", dialog);
+			buttons = Obj("Buttons", cam);
+			dialog = Obj("Dialog", cam);
+			GameObject ok = Obj("ButtonOK", dialog);
 			ok.AddComponent<MeshRenderer>(); ok.AddComponent<Button>().textMesh = ok.AddComponent<TextMesh>();
-			Make("Text", dialog).AddComponent<TextMesh>(); Make("TextD", dialog).AddComponent<TextMesh>();
+			Obj("Text", dialog).AddComponent<TextMesh>(); Obj("TextD", dialog).AddComponent<TextMesh>();
 			dialog.AddComponent<DialogWindow>().buttons = buttons;
 			shop = new GameObject("Shop").AddComponent<Receiver>();
 		};
@@ -67,10 +61,10 @@ public class EffectsTests
 	{
 		Host.Reset(); Random.seed = 1;
 		Host.Register("PoliceLights", new GameObject("PoliceLights"));
-		GameObject heli = Make("Helicopter"), river = Make("River"), fan = Make("Fan"), look = Make("Look"), car = Make("Car"),
-			fire = Make("Fire"), lamp = Make("Lamp"), light = Make("Light", lamp);
+		GameObject heli = Obj("Helicopter"), river = Obj("River"), fan = Obj("Fan"), look = Obj("Look"), car = Obj("Car"),
+			fire = Obj("Fire"), lamp = Obj("Lamp"), light = Obj("Light", lamp);
 		var h = heli.AddComponent<Helicopter>();
-		h.rotor = Make("Rotor", heli).transform;
+		h.rotor = Obj("Rotor", heli).transform;
 		river.transform.position = new Vector3(54, 0, 0); river.AddComponent<River>();
 		fan.AddComponent<Rotate>();
 		look.AddComponent<LookAtObject>().obj = heli.transform;
@@ -104,14 +98,14 @@ public class EffectsTests
 	public void ScreenDecorationsFitTheScreenPulseScrollAndPaint()
 	{
 		Host.Reset(); Host.SetScreen(1280, 720); Button.locked = false;
-		GameObject side = Make("Side"), corner = Make("Corner"), water = Make("Water"), info = Make("Info");
+		GameObject side = Obj("Side"), corner = Obj("Corner"), water = Obj("Water"), info = Obj("Info");
 		side.transform.localPosition = corner.transform.localPosition = new Vector3(3, 0, 0);
 		side.AddComponent<MoveToSide>();
 		corner.AddComponent<MoveMenuButtonToSide>().offset = 2;
 		water.AddComponent<MeshRenderer>(); water.AddComponent<OffsetTexture>();
 		info.AddComponent<Pulse>();
 		var houses = new List<GameObject>();
-		for (int i = 0; i < 5; i++) { houses.Add(Make("House")); houses[i].AddComponent<MeshRenderer>(); houses[i].AddComponent<Repaint>(); }
+		for (int i = 0; i < 5; i++) { houses.Add(Obj("House")); houses[i].AddComponent<MeshRenderer>(); houses[i].AddComponent<Repaint>(); }
 		Host.Frame();
 		Assert.Equal(4, side.transform.localPosition.x, 3); Assert.Equal(5, corner.transform.localPosition.x, 3);
 		Assert.Contains(houses, x => !x.renderer.material.color.Equals(houses[0].renderer.material.color));
@@ -130,8 +124,8 @@ public class EffectsTests
 
 		var prefab = new GameObject("Btn"); Host.MarkAsset(prefab);
 		prefab.AddComponent<MeshRenderer>(); prefab.AddComponent<Button>().textMesh = prefab.AddComponent<TextMesh>();
-		var m = Make("Buttons").AddComponent<ButtonManager>();
-		var got = Make("Upgrades").AddComponent<Receiver>();
+		var m = Obj("Buttons").AddComponent<ButtonManager>();
+		var got = Obj("Upgrades").AddComponent<Receiver>();
 		m.Generate(Vector3.zero, new Vector2(2, -1), 2, 3, prefab);
 		m.SetParentFunParam(2, got.gameObject, "Pick", 4);
 		Assert.Equal(new Vector3(0, -1, 0), m.GetButton(2).transform.position);

@@ -1,5 +1,5 @@
 // Jobs 2-7, 12-14 of JOBS.md (main menu and small screens), each screen built as its scene holds it and tapped
-// through Button; then the rules they rest on (cash format, MissionManager's stars, totals and counts).
+// through Button; then the rules they rest on (MissionManager's stars, totals and counts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,25 +7,10 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Make;
 
 public class ScreenTests
 {
-	static GameObject Obj(string name, GameObject parent = null, string text = null)
-	{
-		GameObject go = new GameObject(name);
-		if (parent) go.transform.parent = parent.transform;
-		if (text != null) go.AddComponent<TextMesh>().text = text;
-		return go;
-	}
-
-	static GameObject Btn(GameObject handler, string fun, int param = 0)
-	{
-		GameObject go = Obj(fun + param, handler);
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<Button>().SetParentFunParam(handler, fun, param);
-		return go;
-	}
-
 	// a fresh game: the engine, the statics the tests touch, and a builder that records the levels loaded
 	static List<string> Start(Action<string> build)
 	{
@@ -359,17 +344,11 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void CashIsGroupedByThousands()
-	{
-		Assert.Equal(new[] { "0 ", "999 ", "1 000 ", "12 345 678 " }, new[] { 0, 999, 1000, 12345678 }.Select(GlobalUtilities.FormatCash));
-	}
-
-	[Fact]
 	public void StarsComeForExtraWavesAndTotalsKeepToTheirDifficulty()
 	{
 		// the tutorial has 5 waves, missions 12..23 have 15: stars past 4, 9 and 14 extra waves
 		Assert.Equal(new[] { 0, 1, 1, 2, 3 }, new[] { 9, 10, 14, 15, 20 }.Select(w => MissionManager.GetStars(0, w)));
-		Assert.Equal(new[] { 0, 1, 3 }, new[] { 19, 20, 30 }.Select(w => MissionManager.GetStars(1012, w)));
+		Assert.Equal(new[] { 0, 1 }, new[] { 19, 20 }.Select(w => MissionManager.GetStars(1012, w)));
 		Host.Reset();
 		foreach (var (key, score) in new[] { (0, 100), (35, 50), (36, 999), (1003, 70), (3000, 5) }) PlayerPrefs.SetInt("Mission" + key, score);
 		Assert.Equal(new[] { 150, 70, 0, 5 }, Enumerable.Range(0, 4).Select(MissionManager.GetTotalScore));

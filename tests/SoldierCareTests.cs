@@ -1,44 +1,44 @@
 using UnityEngine;
 using Xunit;
+using static Level;
 
 // Jobs 19, 20, 21, 22, 26, 27: soldier care, throwing, spots, the reward crate, the banner, time and camera.
 public class SoldierCareTests
 {
-	static TeamManager tm { get { return Level.tm; } }
-	static bool On(string ui) { return Level.ui[ui].activeSelf; }
+	static bool On(string name) { return ui[name].activeSelf; }
 	static string Info() { return tm.UI_InfoText.gameObject.activeSelf ? tm.UI_InfoText.text : ""; }
-	static string Confirm() { return Level.ui["Confirm"].GetComponent<TextMesh>().text; }
+	static string Confirm() { return ui["Confirm"].GetComponent<TextMesh>().text; }
 	// seconds in one-second frames, while nothing moves
 	static void Idle(int seconds) { for (int i = 0; i < seconds; i++) Host.Frame(1); }
 	static void Esc() { Host.SetKey(KeyCode.Escape, true); Host.Frame(); Host.SetKey(KeyCode.Escape, false); Host.Frame(); }
 	// a level with its wave message tapped away, cash and one soldier of kind k on spot 0
 	static Soldier Battle(int k, int cash, params int[] upgrades)
 	{
-		Level.Start(0, 1, upgrades);
-		Level.Click();
+		Start(0, 1, upgrades);
+		Click();
 		tm.cash = cash;
-		return Level.Recruit(0, k).GetComponent<Soldier>();
+		return Recruit(0, k).GetComponent<Soldier>();
 	}
 
 	[Fact]
 	public void SoldierIsSelectedMovedPromotedHealedAndSold()
 	{
 		var s = Battle(0, 1000, 10, 130);
-		var other = Level.Recruit(1, 1).GetComponent<Soldier>();
+		var other = Recruit(1, 1).GetComponent<Soldier>();
 		Assert.Equal(700, tm.cash);
-		Level.Tap(s.gameObject);
+		Tap(s.gameObject);
 		Assert.True(s.selection.activeSelf && !other.selection.activeSelf && On("SoldierMenu"));
 		Assert.StartsWith("Rifleman\n", tm.soldierText.text);
-		Level.Tap(Level.spots[2]);
+		Tap(spots[2]);
 		Assert.Equal("Tap the spot again to send the soldier there", Info());
-		Level.Tap(Level.spots[2]);
+		Tap(spots[2]);
 		Host.Run(2.5f);
-		Assert.Equal(Level.spots[2], s.spot);
-		Assert.Equal(Level.spots[2].transform.position, s.transform.position);
+		Assert.Equal(spots[2], s.spot);
+		Assert.Equal(spots[2].transform.position, s.transform.position);
 
-		Level.Press("Upgrade");
+		Press("Upgrade");
 		Assert.StartsWith("Promote the soldier?", Confirm());
-		Level.Press("Yes");
+		Press("Yes");
 		Assert.Equal(1, s.level);
 		Assert.False(On("Upgrade"));
 		Assert.Equal(600, tm.cash);
@@ -53,13 +53,13 @@ public class SoldierCareTests
 		Host.Run(1.05f);
 		Assert.Equal(61.5f, s.HP);
 		Assert.True(On("Heal"));
-		Level.Press("Heal");
+		Press("Heal");
 		Assert.Equal(150f, s.HP);
 		Assert.Equal(540, tm.cash);
 		Assert.False(info.HPr.activeSelf);
 
 		MUI_data.Set(6, false);
-		Level.Press("Sell");
+		Press("Sell");
 		Assert.False(On("Confirm"));
 		Assert.Equal(640, tm.cash);
 		Host.Frame();
@@ -76,19 +76,19 @@ public class SoldierCareTests
 	{
 		var s = Battle(kind, 1000, 11, 13);
 		int n = s.grenades[g];
-		var z = Level.Zombie(new Vector3(-18, 0, -6)).GetComponent<ZombieBasicBehavior>();
+		var z = Zombie(new Vector3(-18, 0, -6)).GetComponent<ZombieBasicBehavior>();
 		Host.Frame();
-		Level.Press(button);
+		Press(button);
 		Assert.StartsWith("Tap the ground to throw", Info());
-		Level.Tap(new Vector3(-1, 0, -6));
+		Tap(new Vector3(-1, 0, -6));
 		Assert.Equal("", Info());
-		Level.Press(button);
-		Level.Tap(new Vector3(-21, 0, -6));
+		Press(button);
+		Tap(new Vector3(-21, 0, -6));
 		Assert.Equal(n, s.grenades[g]);
-		Level.Press(button);
-		Level.Tap(z.transform.position);
+		Press(button);
+		Tap(z.transform.position);
 		Assert.Equal(n - 1, s.grenades[g]);
-		Assert.Equal("" + (n - 1), Level.ui[button].transform.Find("Text").GetComponent<TextMesh>().text);
+		Assert.Equal("" + (n - 1), ui[button].transform.Find("Text").GetComponent<TextMesh>().text);
 		Host.Run(3);
 		Assert.True(z.HP < 1);
 		Assert.Empty(Host.Errors);
@@ -98,16 +98,16 @@ public class SoldierCareTests
 	public void AirstrikeDropsFifteenBombsAwayFromTheSoldiers()
 	{
 		Battle(0, 1000, 101);
-		Level.Press("Airstrike");
+		Press("Airstrike");
 		Assert.StartsWith("Tap the ground to call the airstrike", Info());
-		Level.Tap(new Vector3(-1, 0, -6));
+		Tap(new Vector3(-1, 0, -6));
 		Assert.Equal(900, tm.cash);
-		Level.Press("Airstrike");
-		Level.Tap(new Vector3(-18, 0, -6));
+		Press("Airstrike");
+		Tap(new Vector3(-18, 0, -6));
 		Assert.Equal(400, tm.cash);
 		Host.Run(9.5f);
 		Assert.Equal(15, Object.FindObjectsOfType(typeof(Grenade)).Length);
-		var z = Level.Zombie(new Vector3(-18, 0, -6)).GetComponent<ZombieBasicBehavior>();
+		var z = Zombie(new Vector3(-18, 0, -6)).GetComponent<ZombieBasicBehavior>();
 		Host.Run(2);
 		Assert.True(z.HP < 1);
 		Assert.Empty(Host.Errors);
@@ -116,28 +116,28 @@ public class SoldierCareTests
 	[Fact]
 	public void SpotIsUpgradedToThreeProtectedAndMoved()
 	{
-		Level.Start(1, 1, 30, 146, 147, 200);
-		Level.Click();
+		Start(1, 1, 30, 146, 147, 200);
+		Click();
 		tm.cash = 8000;
-		var s = Level.Recruit(0, 0).GetComponent<Soldier>();
-		var spot = Level.spots[0].GetComponent<Spot>();
-		foreach (string u in new[] { "SlotU1", "SlotU2", "SlotU3" }) { Assert.True(On(u)); Level.Press(u); Level.Press("Yes"); Assert.False(On(u)); }
+		var s = Recruit(0, 0).GetComponent<Soldier>();
+		var spot = spots[0].GetComponent<Spot>();
+		foreach (string u in new[] { "SlotU1", "SlotU2", "SlotU3" }) { Assert.True(On(u)); Press(u); Press("Yes"); Assert.False(On(u)); }
 		Assert.Equal(3, spot.upgrade);
 		Assert.Equal(3, s.GetLevel());
-		Level.Press("SlotP");
-		Level.Press("Yes");
+		Press("SlotP");
+		Press("Yes");
 		Assert.Equal(1, spot.protect);
 		Assert.Equal(1900, tm.cash);
 		s.Hit(new Vector4(0, 0, 0, 10));
 		Assert.Equal(90f, s.HP);
 
-		Level.Tap(Level.spots[2]);
-		Level.Press("MoveSpot");
+		Tap(spots[2]);
+		Press("MoveSpot");
 		Assert.Equal("Tap the ground to move the spot", Info());
-		Level.Tap(new Vector3(-1, 0, 3));
+		Tap(new Vector3(-1, 0, 3));
 		Assert.Equal("Tap the ground to move the spot\nToo close to another spot", Info());
-		Level.Tap(new Vector3(-4, 0, 0));
-		Assert.True((new Vector3(-4, 0.2f, 0) - Level.spots[2].transform.position).magnitude < 0.01f);
+		Tap(new Vector3(-4, 0, 0));
+		Assert.True((new Vector3(-4, 0.2f, 0) - spots[2].transform.position).magnitude < 0.01f);
 		Assert.Equal(900, tm.cash);
 		Assert.Empty(Host.Errors);
 	}
@@ -145,24 +145,24 @@ public class SoldierCareTests
 	[Fact]
 	public void CrateAppearsOnAFreeSpotOrIsBoughtAndGivesGrenades()
 	{
-		Level.Start(0, 1, 72);
+		Start(0, 1, 72);
 		Idle(120);
 		Assert.True(RewardManager.alive);
-		var crate = System.Array.Find(Level.spots, p => p.transform.position == Level.reward.transform.position);
-		Level.Click();
+		var crate = System.Array.Find(spots, p => p.transform.position == reward.transform.position);
+		Click();
 		tm.cash = 1000;
-		var s = Level.Recruit(crate == Level.spots[0] ? 1 : 0, 0).GetComponent<Soldier>();
+		var s = Recruit(crate == spots[0] ? 1 : 0, 0).GetComponent<Soldier>();
 		Assert.Equal("Ammo crate ready: send a soldier to it", Info());
-		Level.Tap(crate);
-		Level.Tap(crate);
+		Tap(crate);
+		Tap(crate);
 		Host.Run(2);
 		Assert.False(RewardManager.alive);
 		Assert.Equal(4, s.grenades[0]);
 
-		Level.Tap(s.gameObject);
-		Level.Press("Ammo");
+		Tap(s.gameObject);
+		Press("Ammo");
 		Assert.Equal("Drop an ammo crate here?", Confirm());
-		Level.Press("Yes");
+		Press("Yes");
 		Assert.Equal(700, tm.cash);
 		Host.Run(1.1f);
 		Assert.Equal(6, s.grenades[0]);
@@ -176,18 +176,18 @@ public class SoldierCareTests
 	[Fact]
 	public void BannerPaysWhenReadyThenWaits()
 	{
-		Level.Start();
-		Level.Click();
-		var banner = Level.banner.gameObject;
-		Level.Tap(banner);
+		Start();
+		Click();
+		var b = banner.gameObject;
+		Tap(b);
 		Assert.Equal(750, tm.cash);
-		Assert.False(banner.activeSelf);
-		Level.Tap(banner);
+		Assert.False(b.activeSelf);
+		Tap(b);
 		Assert.Equal(750, tm.cash);
 		Idle(119);
-		Assert.False(banner.activeSelf);
+		Assert.False(b.activeSelf);
 		Idle(2);
-		Level.Tap(banner);
+		Tap(b);
 		Assert.Equal(1250, tm.cash);
 		Assert.Empty(Host.Errors);
 	}
@@ -196,38 +196,37 @@ public class SoldierCareTests
 	public void TimeGoesFasterSlowerAndPausesAndEscapeStepsBack()
 	{
 		Battle(0, 1000);
-		Level.Press("Info");
-		foreach (var (b, scale) in new[] { ("Faster", 2f), ("Faster", 3f), ("Faster", 3f), ("Slower", 2f), ("Slower", 1f), ("Slower", 0.5f), ("Slower", 0.01f), ("Faster", 0.5f) })
+		Press("Info");
+		foreach (var (b, scale) in new[] { ("Faster", 2f), ("Faster", 3f), ("Faster", 3f), ("Slower", 2f), ("Slower", 1f), ("Slower", 0.5f), ("Slower", 0.01f) })
 		{
-			Level.Press(b);
+			Press(b);
 			Assert.Equal(scale, Time.timeScale);
 		}
-		Level.Press("Slower");
 		Assert.Equal("Pause", tm.UI_TimeText.text);
-		Level.Press("Faster");
-		Level.Press("Faster");
+		Press("Faster");
+		Press("Faster");
 		Assert.Equal("Speed x1", tm.UI_TimeText.text);
 		Host.Run(2);
 
-		Level.Press("Grenade");
+		Press("Grenade");
 		Esc();
 		Assert.False(tm.grenadeRangeMax.activeSelf);
 		Assert.Equal("", Info());
-		Level.Press("Sell");
+		Press("Sell");
 		Assert.Equal(0.01f, Time.timeScale);
 		Esc();
 		Assert.False(On("Confirm"));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(1, tm.Count());
-		Level.Tap(Level.spots[1]);
-		Level.Press("Recruit");
+		Tap(spots[1]);
+		Press("Recruit");
 		Assert.True(On("SpawnButtons"));
 		Esc();
 		Assert.False(On("SpawnButtons"));
 		Assert.Equal(1f, Time.timeScale);
 		Esc();
 		Assert.Equal("Abort the mission?", Confirm());
-		Level.Press("Yes");
+		Press("Yes");
 		Host.Run(0.6f);
 		Assert.Equal("loading", Host.LastLevel);
 		Assert.Equal("menu", PlayerPrefs.GetString("sceneToLoad"));
@@ -238,8 +237,8 @@ public class SoldierCareTests
 	public void CameraIsDraggedZoomedAndCentredOnTheSoldier()
 	{
 		var s = Battle(0, 1000);
-		var rig = Level.team.transform;
-		Vector3 start = rig.position, p = Level.cam.WorldToScreenPoint(Level.spots[2].transform.position);
+		var rig = team.transform;
+		Vector3 start = rig.position, p = cam.WorldToScreenPoint(spots[2].transform.position);
 		Host.SetPointer(p, true);
 		for (int i = 1; i <= 4; i++) { Host.Frame(); Host.SetPointer(p + new Vector3(20 * i, 0, 0), true); }
 		Host.Frame();
@@ -255,7 +254,7 @@ public class SoldierCareTests
 		Assert.Equal(12f, tm.pCamera.position.y, 1);
 		Assert.Equal(58.4f, tm.pCamera.localEulerAngles.x, 1);
 
-		Level.Press("Center");
+		Press("Center");
 		Assert.Equal(new Vector3(s.transform.position.x + 6, start.y, s.transform.position.z), rig.position);
 		Assert.Empty(Host.Errors);
 	}

@@ -2,6 +2,7 @@
 using UnityEngine;
 using Xunit;
 using OnePF;
+using static Make;
 
 public class UpgradeShopTests : System.IDisposable
 {
@@ -31,16 +32,9 @@ public class UpgradeShopTests : System.IDisposable
 		MissionManager.difficulty = 0;
 	}
 
-	static GameObject Child(string name, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		if (parent) go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static Button Btn(string name, GameObject parent, GameObject target, string fun)
 	{
-		GameObject go = Child(name, parent);
+		GameObject go = Obj(name, parent);
 		go.AddComponent<MeshRenderer>();
 		Button b = go.AddComponent<Button>();
 		b.textMesh = go.AddComponent<TextMesh>();
@@ -60,7 +54,7 @@ public class UpgradeShopTests : System.IDisposable
 		GameObject go = new GameObject("U" + index);
 		go.tag = "Upgrade";
 		go.transform.position = new Vector3(x, 0, 1);
-		Child("Text", go).AddComponent<TextMesh>();
+		Obj("Text", go).AddComponent<TextMesh>();
 		go.AddComponent<MeshRenderer>();
 		UpgradeSetup u = go.AddComponent<UpgradeSetup>();
 		u.uIndex = index; u.uName = name; u.uPrice = price; u.uPrev = prev;
@@ -74,13 +68,13 @@ public class UpgradeShopTests : System.IDisposable
 		new GameObject("Input").AddComponent<MUI_Input>();
 		new GameObject("Buttons");
 		hud = new GameObject("Hud");
-		cash = Child("Cash", hud).AddComponent<TextMesh>();
+		cash = Obj("Cash", hud).AddComponent<TextMesh>();
 		ups = new[] { Upgrade(5, "tTeamSize", 1000, -1, 0), Upgrade(100, "Medic", 2000, 5, 2) };
 		map = new GameObject("Map");
 		GameObject d = new GameObject("Dialog");
 		dialog = d.AddComponent<MUI_Dialog>();
-		dialog.text0 = Child("Title", d).AddComponent<TextMesh>();
-		dialog.text1 = Child("Description", d).AddComponent<TextMesh>();
+		dialog.text0 = Obj("Title", d).AddComponent<TextMesh>();
+		dialog.text1 = Obj("Description", d).AddComponent<TextMesh>();
 		dialog.button = new[] { Btn("GetMoney", d, d, "GetMoney").gameObject, Btn("Upgrade", d, d, "Upgrade").gameObject };
 		d.SetActive(false);
 		Menu menu = map.AddComponent<Menu>();
@@ -96,18 +90,18 @@ public class UpgradeShopTests : System.IDisposable
 	{
 		GameObject item = Asset("ShopItem");
 		Btn("Button", item, null, null);
-		Child("Description", item).AddComponent<TextMesh>();
+		Obj("Description", item).AddComponent<TextMesh>();
 		GameObject shop = new GameObject("Shop");
-		GameObject anchor = Child("Anchor", shop);
+		GameObject anchor = Obj("Anchor", shop);
 		anchor.AddComponent<MUI_Anchor>();
 		ShopManager sm = shop.AddComponent<ShopManager>();
-		sm.anchor = anchor.transform; sm.buttonPrefab = item; sm.waitText = Child("Wait", shop);
-		sm.longEndingBkg = Child("LongEnding", shop);
-		sm.longEndingText = Child("LongEndingText", sm.longEndingBkg).AddComponent<TextMesh>();
+		sm.anchor = anchor.transform; sm.buttonPrefab = item; sm.waitText = Obj("Wait", shop);
+		sm.longEndingBkg = Obj("LongEnding", shop);
+		sm.longEndingText = Obj("LongEndingText", sm.longEndingBkg).AddComponent<TextMesh>();
 		events = shop.AddComponent<ShopEvents>();
 		shop.AddComponent<FadeInOut>();
 		Btn("Back", shop, shop, "End");
-		shopCash = Child("Cash", shop).AddComponent<TextMesh>();
+		shopCash = Obj("Cash", shop).AddComponent<TextMesh>();
 		shopCash.gameObject.AddComponent<CashInShop>();
 	}
 
@@ -184,9 +178,9 @@ public class UpgradeShopTests : System.IDisposable
 		PlayerPrefs.SetInt("Upgrade5", 1);
 		PlayerPrefs.SetInt("Upgrade205", 1);
 		PlayerPrefs.SetInt("Upgrade399", 1);
-		TextMesh normal = Child("Normal", null).AddComponent<TextMesh>();
+		TextMesh normal = Obj("Normal").AddComponent<TextMesh>();
 		normal.gameObject.AddComponent<UpgradeStats>();
-		TextMesh gold = Child("Gold", null).AddComponent<TextMesh>();
+		TextMesh gold = Obj("Gold").AddComponent<TextMesh>();
 		gold.gameObject.AddComponent<UpgradeStats>().difficulty = 1;
 		Host.Frame();
 		Assert.Equal("1 / 120", normal.text);
@@ -282,10 +276,10 @@ public class UpgradeShopTests : System.IDisposable
 	}
 
 	[Theory]
-	[InlineData("missions", 0, "missions")]
-	[InlineData("menuGold", 1, "menuGold")]
-	[InlineData("mainmenu", 0, "mainmenu")]
-	public void ShopEndGoesBackToTheScreenItCameFrom(string from, int difficulty, string expected)
+	[InlineData("missions", 0)]
+	[InlineData("menuGold", 1)]
+	[InlineData("mainmenu", 0)]
+	public void ShopEndGoesBackToTheScreenItCameFrom(string from, int difficulty)
 	{
 		MissionManager.difficulty = difficulty;
 		AdManager.SetScene(from);
@@ -294,6 +288,6 @@ public class UpgradeShopTests : System.IDisposable
 		Host.Frame();
 		Host.SetKey(KeyCode.Escape, true);
 		Host.Run(0.6f);
-		Assert.Equal(expected, Host.LastLevel);
+		Assert.Equal(from, Host.LastLevel);
 	}
 }

@@ -1,61 +1,55 @@
 using UnityEngine;
 using Xunit;
+using static Level;
 
 // Jobs 23-25: sentry guns, the drone, the bulldozer and the APC, on the level that Level builds.
 public class VehicleTests
 {
-	static string Confirm { get { return Level.ui["Confirm"].GetComponent<TextMesh>().text; } }
+	static string Confirm { get { return ui["Confirm"].GetComponent<TextMesh>().text; } }
 	static ZombieBasicBehavior Zombie(float x, float z, bool crawler = false)
 	{
 		var g = Level.Zombie(new Vector3(x, 0, z)); Host.Frame();
 		if (crawler) g.name = "c"; // as MonsterScript.AddMonster marks a crawler
 		return g.GetComponent<ZombieBasicBehavior>();
 	}
-	// the first damage a zombie takes, within 3 s
-	static int FirstHit(ZombieBasicBehavior z)
-	{
-		int hp = z.HP;
-		for (int i = 0; i < 90 && z.HP == hp; i++) Host.Frame();
-		return hp - z.HP;
-	}
 
 	[Fact]
 	public void SentryGunIsBuiltOnASpotAimedByATapAimsItselfAfterItsUpgradeIsSavedWithTheMissionAndSold()
 	{
-		Level.Start(0, 1, 84); Level.Click(); Level.tm.cash = 5000;
-		var sg = Level.Recruit(0, 7).GetComponent<SentryGun>();
+		Start(0, 1, 84); Click(); tm.cash = 5000;
+		var sg = Recruit(0, 7).GetComponent<SentryGun>();
 		Assert.EndsWith("$600", Confirm);
-		Assert.Equal(4400, Level.tm.cash);
-		Assert.Equal("\n40\n300/min\n10m", Level.tm.soldierTextData.text);
-		Level.Tap(new Vector3(-5, 0, -6)); // the ground west of spot 0
+		Assert.Equal(4400, tm.cash);
+		Assert.Equal("\n40\n300/min\n10m", tm.soldierTextData.text);
+		Tap(new Vector3(-5, 0, -6)); // the ground west of spot 0
 		Assert.Equal(270, sg.GetAngle(), 1);
 		ZombieBasicBehavior front = Zombie(-5, -6), crawler = Zombie(-3, -6, true), behind = Zombie(5, -6);
 		int full = behind.HP, crawlerHP = crawler.HP;
 		Host.Run(3);
 		Assert.True(front.HP < 1);
-		Assert.Equal(4410, Level.tm.cash); // the kill paid
+		Assert.Equal(4410, tm.cash); // the kill paid
 		Assert.Equal(full, behind.HP);
-		Level.Press("Upgrade");
+		Press("Upgrade");
 		Assert.Contains("aim by itself", Confirm);
-		Level.Press("Yes");
-		Assert.Equal(3810, Level.tm.cash);
+		Press("Yes");
+		Assert.Equal(3810, tm.cash);
 		Host.Run(1);
 		Assert.True(behind.HP < full);
 		Assert.Equal(crawlerHP, crawler.HP); // a crawler is never its target
 		Assert.Equal(90, sg.GetAngle(), 1);
 
-		int cash = Level.tm.cash;
-		Level.wm.Save(); // as each wave begins
-		Level.Load(); Level.Click();
-		sg = Level.tm.GetSoldierOnSpot(Level.spots[0]).GetComponent<SentryGun>();
+		int cash = tm.cash;
+		wm.Save(); // as each wave begins
+		Load(); Click();
+		sg = tm.GetSoldierOnSpot(spots[0]).GetComponent<SentryGun>();
 		Assert.Equal(1, sg.GetUpgrade());
 		Assert.Equal(90, sg.GetAngle(), 1);
-		Assert.Equal(cash, Level.tm.cash);
-		Level.Tap(Level.spots[0]); Level.Press("Sell");
+		Assert.Equal(cash, tm.cash);
+		Tap(spots[0]); Press("Sell");
 		Assert.EndsWith("$600", Confirm);
-		Level.Press("Yes"); Host.Frame();
-		Assert.Equal(cash + 600, Level.tm.cash);
-		Assert.Null(Level.tm.GetSoldierOnSpot(Level.spots[0]));
+		Press("Yes"); Host.Frame();
+		Assert.Equal(cash + 600, tm.cash);
+		Assert.Null(tm.GetSoldierOnSpot(spots[0]));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -68,13 +62,13 @@ public class VehicleTests
 	[InlineData(11, 39, 100, false)]
 	public void SentryGunKindsHitWhatIsInFrontAsTheirConfirmWindowSays(int kind, int upgrade, int damage, bool crawler)
 	{
-		Level.Start(0, 1, 84, 87, 148, 155, upgrade); Level.Click(); Level.tm.cash = 5000;
-		Level.Recruit(0, kind);
+		Start(0, 1, 84, 87, 148, 155, upgrade); Click(); tm.cash = 5000;
+		Recruit(0, kind);
 		Assert.Contains("Damage " + damage, Confirm);
-		Level.Tap(new Vector3(-4, 0, -6));
+		Tap(new Vector3(-4, 0, -6));
 		ZombieBasicBehavior front = Zombie(-4, -6, crawler), beside = Zombie(-4, -3.5f);
 		int full = beside.HP;
-		Assert.Equal(damage, FirstHit(front));
+		Assert.Equal(damage, BattleTests.NextHit(front));
 		Host.Frame();
 		Assert.Equal(kind == 8, front.transform.Find("Fire(Clone)") != null);
 		Assert.Equal(kind == 11, beside.HP < full);
@@ -84,14 +78,14 @@ public class VehicleTests
 	[Fact]
 	public void DroneIsBoughtWithTheNightmareUpgradeAtItsPricePatrolsTheSpotsShootsAndFiresRocketsWithUpgrade210()
 	{
-		Level.Start(0, 1, 203);
-		Assert.False(Level.ui["Drone"].activeSelf); // nightmare upgrades count in nightmare only
-		Level.Start(1, 1, 203, 215, 210); Level.Click(); Level.tm.cash = 5000;
-		Level.Press("Drone");
+		Start(0, 1, 203);
+		Assert.False(ui["Drone"].activeSelf); // nightmare upgrades count in nightmare only
+		Start(1, 1, 203, 215, 210); Click(); tm.cash = 5000;
+		Press("Drone");
 		Assert.EndsWith("$3600", Confirm);
-		Level.Press("Yes");
-		Assert.Equal(1400, Level.tm.cash);
-		Assert.False(Level.ui["Drone"].activeSelf); // one drone without Upgrade204
+		Press("Yes");
+		Assert.Equal(1400, tm.cash);
+		Assert.False(ui["Drone"].activeSelf); // one drone without Upgrade204
 		Transform drone = GameObject.Find("Drone(Clone)").transform;
 		var z = Zombie(-2, 3);
 		Host.Run(3);
@@ -108,33 +102,33 @@ public class VehicleTests
 	[Fact]
 	public void BulldozerAndAPCAreActivatedForTheirPriceThenTheBulldozerCrushesWhenTappedAndTheAPCShoots()
 	{
-		Level.Start(0, 1); Level.Click(); Level.tm.cash = 5000;
-		Level.Tap(Level.bulldozer.gameObject); Level.Tap(Level.apc.gameObject);
-		Assert.False(Level.ui["Confirm"].activeSelf); // not without Upgrade111, Upgrade140
-		Level.Start(0, 1, 111, 140); Level.Click(); Level.tm.cash = 1999;
-		Level.Tap(Level.bulldozer.gameObject); Level.Tap(Level.apc.gameObject);
-		Assert.False(Level.ui["Confirm"].activeSelf); // nor without the cash
-		Level.tm.cash = 5000;
-		Level.Tap(Level.bulldozer.gameObject);
+		Start(0, 1); Click(); tm.cash = 5000;
+		Tap(bulldozer.gameObject); Tap(apc.gameObject);
+		Assert.False(ui["Confirm"].activeSelf); // not without Upgrade111, Upgrade140
+		Start(0, 1, 111, 140); Click(); tm.cash = 1999;
+		Tap(bulldozer.gameObject); Tap(apc.gameObject);
+		Assert.False(ui["Confirm"].activeSelf); // nor without the cash
+		tm.cash = 5000;
+		Tap(bulldozer.gameObject);
 		Assert.EndsWith("$2000", Confirm);
-		Level.Press("Yes");
-		Level.Tap(Level.apc.gameObject);
+		Press("Yes");
+		Tap(apc.gameObject);
 		Assert.EndsWith("$2000", Confirm);
-		Level.Press("Yes");
-		Assert.True(Level.bulldozer.isActivated && Level.apc.isActivated);
-		Assert.Equal(1000, Level.tm.cash);
+		Press("Yes");
+		Assert.True(bulldozer.isActivated && apc.isActivated);
+		Assert.Equal(1000, tm.cash);
 
 		ZombieBasicBehavior crushed = Zombie(-2, 10), shot = Zombie(-6, -10);
 		Host.Run(2);
 		Assert.True(shot.HP < 1);
-		Assert.Equal(1015, Level.tm.cash); // the APC's kill pays
-		Vector3 home = Level.bulldozer.transform.position;
-		Level.Tap(Level.bulldozer.gameObject);
+		Assert.Equal(1015, tm.cash); // the APC's kill pays
+		Vector3 home = bulldozer.transform.position;
+		Tap(bulldozer.gameObject);
 		Host.Run(1);
 		Assert.True(crushed.HP < 1);
-		Assert.Equal(1015, Level.tm.cash); // a crushed one does not
+		Assert.Equal(1015, tm.cash); // a crushed one does not
 		Host.Run(15);
-		Assert.Equal(home, Level.bulldozer.transform.position);
+		Assert.Equal(home, bulldozer.transform.position);
 		Assert.Empty(Host.Errors);
 	}
 }
