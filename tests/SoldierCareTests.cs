@@ -23,7 +23,7 @@ public class SoldierCareTests
 	[Fact]
 	public void SoldierIsSelectedMovedPromotedHealedAndSold()
 	{
-		var s = Battle(0, 1000, 10, 130);
+		var s = Battle(0, 1000, 10, 29, 130);
 		var other = Recruit(1, 1).GetComponent<Soldier>();
 		Assert.Equal(700, tm.cash);
 		Tap(s.gameObject);
@@ -58,13 +58,17 @@ public class SoldierCareTests
 		Assert.Equal(540, tm.cash);
 		Assert.False(info.HPr.activeSelf);
 
-		MUI_data.Set(6, false);
+		PlayerPrefs.SetInt("MUI_data6", 0);
 		Press("Sell");
 		Assert.False(On("Confirm"));
 		Assert.Equal(640, tm.cash);
 		Host.Frame();
 		Assert.False(s);
 		Assert.Equal(1, tm.Count());
+		var decoy = Recruit(0, 17).GetComponent<Soldier>();
+		decoy.Hit(new Vector4(0, 0, 0, 100));
+		Host.Run(2);
+		Assert.Equal(300f, decoy.HP);
 		Assert.Empty(Host.Errors);
 	}
 

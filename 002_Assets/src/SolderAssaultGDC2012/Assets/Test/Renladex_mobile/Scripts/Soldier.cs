@@ -119,11 +119,11 @@ public class Soldier : MonoBehaviour
   
   public virtual System.Collections.IEnumerator Regenerate()
   {
-        if(setupSoldier[type].decoy) yield break;
         while(true)
         {
           yield return new WaitForSeconds(1);
             if(HP < 1) yield break;
+            if(setupSoldier[type].decoy) yield break;
             float mHP = GetHPMul() * maxHP;
           if(HP < mHP)
           {
