@@ -56,7 +56,6 @@ namespace GooglePlayGames
 
 		public ILocalUser localUser { get { return user; } }
 		public ISavedGameClient SavedGame { get { return savedGame; } }
-		public bool IsAuthenticated() { return authenticated; }
 
 		internal void Authenticate(Action<bool> callback)
 		{
@@ -97,13 +96,10 @@ namespace GooglePlayGames.BasicApi
 
 	public struct PlayGamesClientConfiguration
 	{
-		public bool EnableSavedGames { get; private set; }
-
 		public class Builder
 		{
-			bool enableSavedGames;
-			public Builder EnableSavedGames() { enableSavedGames = true; return this; }
-			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration { EnableSavedGames = enableSavedGames }; }
+			public Builder EnableSavedGames() { return this; }
+			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
 		}
 	}
 }

@@ -159,7 +159,7 @@ public class EffectsTests
 	public void MusicKeepsOneInstanceAndFollowsTheSettingsAndZombieSoundsPlayOnce()
 	{
 		Host.Reset(); MusicManager.Play(0); zombieSFX.play = false;
-		MUI_data.SetFloat(3, 0.5f); MUI_data.SetFloat(1, 0.4f);
+		PlayerPrefs.SetFloat("MUI_dataF3", 0.5f); PlayerPrefs.SetFloat("MUI_dataF1", 0.4f);
 		GameObject sfx = null, gun = null;
 		Host.SceneBuilder = level =>
 		{
@@ -173,9 +173,9 @@ public class EffectsTests
 		Host.Load("menu"); Host.Frame(); Host.Load("level"); Host.Frame();
 		AudioSource music = ((MusicManager)Assert.Single(Object.FindObjectsOfType(typeof(MusicManager)))).audio;
 		Assert.True(music.isPlaying); Assert.Equal(0.25f, music.volume); Assert.Equal(0.4f, gun.audio.volume);
-		MUI_data.Set(3, false); Host.Frame();
+		PlayerPrefs.SetInt("MUI_data3", 0); Host.Frame();
 		Assert.False(music.isPlaying);
-		MUI_data.Set(3, true); Host.Frame();
+		PlayerPrefs.SetInt("MUI_data3", 1); Host.Frame();
 		Assert.True(music.isPlaying);
 		MusicManager.Play(1); Host.Frame();
 		Assert.False(music.isPlaying);
@@ -186,7 +186,7 @@ public class EffectsTests
 		Host.Frame();
 		Assert.False(zombieSFX.play); Assert.Equal("boss", sfx.audio.clip.name); Assert.True(sfx.audio.isPlaying);
 		Assert.Equal(new Vector3(3, 0, 4), sfx.transform.position);
-		sfx.audio.Stop(); MUI_data.Set(2, false); zombieSFX.play = true;
+		sfx.audio.Stop(); PlayerPrefs.SetInt("MUI_data2", 0); zombieSFX.play = true;
 		Host.Frame();
 		Assert.False(zombieSFX.play || sfx.audio.isPlaying);
 		Assert.Empty(Host.Errors);

@@ -170,12 +170,12 @@ public class ScreenTests
 			sounds.AddComponent<MUI_Sound>().sound = new[] { new AudioClip("tap", 0) };
 		});
 		Assert.All(Enumerable.Range(1, 7), i => Assert.True(MUI_data.Get(i) && MUI_data.GetFloat(i) == 1));
-		MUI_data.SetFloat(4, 0.5f);
+		PlayerPrefs.SetFloat("MUI_dataF4", 0.5f);
 		Host.Load("languageSelect");
 		Host.Frame();
 		Host.Tap(save);
 		Assert.Equal((true, 0.5f), (sounds.audio.isPlaying, sounds.audio.volume));
-		MUI_data.Set(4, false);
+		PlayerPrefs.SetInt("MUI_data4", 0);
 		Host.Tap(save);
 		Host.Load("languageSelect");
 		Host.Frame();

@@ -220,7 +220,7 @@ public class UpgradeShopTests : System.IDisposable
 		Host.SetAxis("Mouse ScrollWheel", 0.5f);
 		Host.Frame();
 		Assert.Equal(-4, map.transform.position.z);
-		MUI_data.Set(7, false);
+		PlayerPrefs.SetInt("MUI_data7", 0);
 		map.SendMessage("Switch2D3D");
 		Assert.Equal(0, map.transform.localEulerAngles.x, 2);
 		Assert.Equal(0, ups[1].transform.localEulerAngles.x, 2);

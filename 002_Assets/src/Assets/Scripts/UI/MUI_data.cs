@@ -13,16 +13,6 @@ public class MUI_data
 		return PlayerPrefs.HasKey("MUI_dataF" + i) ? PlayerPrefs.GetFloat("MUI_dataF" + i) : 1f;
 	}
 
-	public static void Set(int i, bool on)
-	{
-		PlayerPrefs.SetInt("MUI_data" + i, on ? 1 : 0);
-	}
-
-	public static void SetFloat(int i, float volume)
-	{
-		PlayerPrefs.SetFloat("MUI_dataF" + i, volume);
-	}
-
 	public static void Save()
 	{
 		PlayerPrefs.Save();
