@@ -55,7 +55,7 @@ public class ScreenTests
 		PlayerPrefs.SetInt("Cash", 1234567);
 		Host.Load("mainmenu");
 		Host.Run(1.1f);
-		Assert.Equal("$1 234 567 ", GameObject.Find("CashText").GetComponent<TextMesh>().text);
+		Assert.Equal("$1 234 567", GameObject.Find("CashText").GetComponent<TextMesh>().text);
 		foreach (var (button, level, dif) in new[] { ("StartGame2", "missions", 2), ("Upgrades0", "menu", 0), ("Upgrades1", "menuGold", 1),
 			("Shop0", "shop", 1), ("Cloud0", "ImportExport", 1), ("StartGetMoney0", "getMoney", 1), ("LoadSetLanguage0", "languageSelect", 1),
 			("StartSettings0", "languageSelect", 1), ("StartMainMenu0", "mainmenu", 1) })

@@ -23,7 +23,7 @@ public class GlobalUtilities
         string output = string.Empty;
         for (int i = 0; i < input.Length; i++)
         {
-            if (i % 3 == 0)
+            if (i > 0 && i % 3 == 0)
                 output = " " + output;
             output = input[input.Length - 1 - i] + output;
         }
