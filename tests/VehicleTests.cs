@@ -37,6 +37,8 @@ public class VehicleTests
 		Assert.True(behind.HP < full);
 		Assert.Equal(crawlerHP, crawler.HP); // a crawler is never its target
 		Assert.Equal(90, sg.GetAngle(), 1);
+		Tap(spots[2]); // an empty spot deselects it
+		Assert.False(ui["SoldierMenu"].activeSelf);
 
 		int cash = tm.cash;
 		wm.Save(); // as each wave begins

@@ -957,6 +957,8 @@ public void ProcessSpot(GameObject spot){
 		if(activeMember!=null && activeMember.GetComponent(typeof(SentryGun))!=null){
 			((SentryGun)activeMember.GetComponent(typeof(SentryGun))).Select(false);
 			activeMember=null;
+			sentryGunScript=null;
+			soldierMenu.SetActive(false);
 		}
 		int count=TeamCount();
 		if(maxTeamSize>count){
