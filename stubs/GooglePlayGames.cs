@@ -1,7 +1,8 @@
 // Stand-in for the Google Play Games plugin: holds only what the scripts call; runs in memory, no network.
 // Sign-in succeeds. Tests read PlayGamesPlatform.Instance.ReportedScores (scores per leaderboard id, in order),
 // LeaderboardUIShown, and SavedGameClient.Stored(slot); SavedGameClient.WriteFromAnotherDevice(slot, data) stands
-// for a save made elsewhere (the next open of that slot by a client that had opened it meets a conflict);
+// for a save made elsewhere (the next open of that slot by a client that had opened it meets a conflict); while
+// SavedGameClient.Hold is set, an open is answered only at SavedGameClient.Release(), as the service answers later;
 // PlayGamesPlatform.Reset() forgets the instance (sign-in, scores, saved games).
 using System;
 using System.Collections.Generic;
@@ -52,6 +53,8 @@ namespace GooglePlayGames
 			if (Social.Active == instance) Social.Active = null;
 			instance = null;
 			SavedGameClient.cloud.Clear();
+			SavedGameClient.Hold = false;
+			SavedGameClient.held.Clear();
 		}
 
 		public ILocalUser localUser { get { return user; } }
@@ -152,10 +155,20 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	public class SavedGameClient : ISavedGameClient
 	{
 		internal static readonly Dictionary<string, SavedGameMetadata> cloud = new Dictionary<string, SavedGameMetadata>();
+		internal static readonly List<Action> held = new List<Action>();
+		public static bool Hold;
 		static int versions;
 		readonly Dictionary<string, SavedGameMetadata> seen = new Dictionary<string, SavedGameMetadata>();
 
 		public static byte[] Stored(string filename) { return Slot(filename).data; }
+
+		public static void Release()
+		{
+			Action[] answers = held.ToArray();
+			held.Clear();
+			Hold = false;
+			foreach (Action answer in answers) answer();
+		}
 
 		public static void WriteFromAnotherDevice(string filename, byte[] data) { Write(filename, data, Slot(filename).Description); }
 
@@ -193,7 +206,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		void Opened(SavedGameMetadata slot, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
 		{
 			seen[slot.Filename] = slot.Copy(false);
-			completedCallback(SavedGameRequestStatus.Success, slot.Copy(true));
+			SavedGameMetadata open = slot.Copy(true);
+			if (Hold) held.Add(() => completedCallback(SavedGameRequestStatus.Success, open));
+			else completedCallback(SavedGameRequestStatus.Success, open);
 		}
 
 		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)

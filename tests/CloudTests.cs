@@ -85,6 +85,25 @@ public class CloudTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void CloudScreenWaitsForTheServiceBeforeItOffersOrReportsAnExport()
+	{
+		Fresh();
+		Local();
+		SavedGameClient.Hold = true;
+		ImportExport s = Cloud();
+		Assert.Equal("\nImporting...", s.textCloud.text);
+		Assert.False(s.buttonExport.activeSelf);
+		SavedGameClient.Release();
+		Assert.Equal("\nNo saved game in the cloud", s.textCloud.text);
+		SavedGameClient.Hold = true;
+		Host.Tap(s.buttonExport);
+		Assert.Equal("Signed in", s.text.text);
+		SavedGameClient.Release();
+		Assert.Equal("Game saved to the cloud", s.text.text);
+		Assert.Empty(Host.Errors);
+	}
+
 	// the cloud (another device's save): $1500, 1 upgrade, 1 mission, 3 stars, $300
 	[Theory]
 	[InlineData(2000, false)]	// the device is ahead in every figure: export only

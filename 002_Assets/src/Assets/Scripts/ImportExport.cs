@@ -176,20 +176,9 @@ public class ImportExport : MonoBehaviour
 		builderUpdate = builderUpdate.WithUpdatedDescription(string.Empty+DateTime.Now);
 		SavedGameMetadataUpdate updatedMetadata = builderUpdate.Build();
 
-		PlayGamesPlatform.Instance.SavedGame.OpenWithManualConflictResolution ("TALDEVAN_DEFAULT_SLOT", DataSource.ReadCacheOrNetwork, true, ImportConflict, ImportStart);
-
 		textCloud.text="\n"+Trl.Get("tImporting");
 		text.text=Trl.Get("tSignedIn");
-		if(stateCloud==string.Empty)
-		{
-			textCloud.text="\n"+Trl.Get("tNoDataOnCloud");
-			buttonExport.SetActive(true);
-		}
-		else
-		{
-			textCloud.text=PrintData(stateCloud);
-			SetupInportExportButtons();
-		}
+		PlayGamesPlatform.Instance.SavedGame.OpenWithManualConflictResolution ("TALDEVAN_DEFAULT_SLOT", DataSource.ReadCacheOrNetwork, true, ImportConflict, ImportStart);
 	}
 
 	public virtual void SetupInportExportButtons()
@@ -227,11 +216,14 @@ public class ImportExport : MonoBehaviour
 		if (status == SavedGameRequestStatus.Success)
 		{
 			Debug.Log("Export finished");
+			text.text=Trl.Get("tGameExported");
 			stateCloud=stateLocal;
 			textCloud.text=PrintData(stateLocal);
 			buttonExport.SetActive(false);
 			buttonImport.SetActive(false);
 		}
+		else
+			SetupInportExportButtons();
 	}
 
 	public virtual void ExportConflict (IConflictResolver resolver, ISavedGameMetadata original, byte[] originalData, ISavedGameMetadata unmerged, byte[] unmergedData)
@@ -257,6 +249,8 @@ public class ImportExport : MonoBehaviour
 			//对象,参数,保存的数据,回调函数
 			savedGameClient.CommitUpdate(game, updatedMetadata, savedData, ExportEnd);
 		}
+		else
+			SetupInportExportButtons();
 	}
 
 	public virtual void Export()
@@ -264,7 +258,6 @@ public class ImportExport : MonoBehaviour
 		buttonExport.SetActive(false);
 		buttonImport.SetActive(false);
 		
-		text.text=Trl.Get("tGameExported");
 		PlayGamesPlatform.Instance.SavedGame.OpenWithManualConflictResolution ("TALDEVAN_DEFAULT_SLOT", DataSource.ReadCacheOrNetwork, true, ExportConflict, ExportStart);
 	}
 	
