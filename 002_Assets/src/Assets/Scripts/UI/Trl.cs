@@ -27,7 +27,7 @@ public class Trl
 		string[] cells;
 		if (key == null || !table.TryGetValue(key, out cells)) return key;
 		int l = Array.IndexOf(languages, PlayerPrefs.GetString("Language"));
-		return l > 0 && cells[l].Length > 0 ? cells[l] : cells[1];	// else English
+		return l > 0 && l < cells.Length && cells[l].Length > 0 ? cells[l] : cells[1];	// else English
 	}
 
 	public static void SetLanguage(string code)
