@@ -34,7 +34,7 @@ public class DailyReward : MonoBehaviour
 			}
 			else
 			{
-				if ((month != lm) && (day == 1))
+				if ((month != lm) && (day == 1) && (System.DateTime.Now.AddDays(-1).Month == lm) && (System.DateTime.Now.AddDays(-1).Day == ld))
 				{
 					state = 2;
 				}

@@ -54,7 +54,7 @@ public class DialogWindow : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (Input.GetKey(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			StartCoroutine(Hide());
 		}

@@ -155,8 +155,8 @@ public class MainMenu : MonoBehaviour
 			}
 			if(si[dif]>0 && lss[dif]<si[dif]){
 				isAllReported++;
-				Social.ReportScore(si[dif], lb[dif],OnReportScore);
-				PlayerPrefs.SetInt("lastSubmittedScore"+dif, (int)si[dif]);
+				int d=dif;
+				Social.ReportScore(si[dif], lb[dif], ok => { if(ok) PlayerPrefs.SetInt("lastSubmittedScore"+d, (int)si[d]); OnReportScore(ok); });
 			}
 		}
 		

@@ -81,8 +81,8 @@ public class Leaderboards : MonoBehaviour
 			
 			if(score[c]>0 && (prev[c]<score[c]) )
 			{
-				Social.ReportScore(score[c], ID[c], OnReportScore);
-				PlayerPrefs.SetInt("lastSubmittedScore"+c, (int)score[c]);
+				int n=c;
+				Social.ReportScore(score[c], ID[c], ok => { if(ok) PlayerPrefs.SetInt("lastSubmittedScore"+n, (int)score[n]); OnReportScore(ok); });
 				yield return new WaitForSeconds(0.5f);
 			}	
 		}

@@ -110,7 +110,7 @@ public class Menu : MonoBehaviour
 	{
 		if (MUI_Input.zoom) Zoom(MUI_Input.zoomVal);
 		else if (MUI_Input.drag) Scroll(MUI_Input.vDrag);
-		else
+		else if (Debug.isDebugBuild)
 		{
 			// PLACE HOLDER TEST - Speed up cash collection
 			if (Input.GetKeyDown(KeyCode.C))
