@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Level;
 
-// Battle jobs 15-18, 28, 29 and the rules they rest on; the level is built by Level.
+// Waves, spawning, recruiting, fighting, resume and the tutorial, and the rules they rest on; the level is built by Level.
 public class BattleTests
 {
 	static GameObject[] Alive(UnityScript.Lang.Array a) { return Enumerable.Range(0, a.length).Select(i => a[i] as GameObject).Where(g => g).ToArray(); }

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Make;
 
-// Jobs 10 (cloud save) and 11 (leaderboards), and the save string they rest on.
+// Cloud save and leaderboards, and the save string they rest on.
 public class CloudTests
 {
 	const string Slot = "TALDEVAN_DEFAULT_SLOT";

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Make;
 
-// Jobs 30 and 31: the screens' and maps' effects and decorations, each on an object as its scene holds it.
+// The screens' and maps' effects and decorations, each on an object as its scene holds it.
 public class EffectsTests
 {
 	class Receiver : MonoBehaviour { public int got = -1; void Pick(int i) { got = i; } }

@@ -1,4 +1,4 @@
-// Jobs 2-7, 12-14 of JOBS.md (main menu and small screens), each screen built as its scene holds it and tapped
+// The main menu and small screens, each built as its scene holds it and tapped
 // through Button; then the rules they rest on (MissionManager's stars, totals and counts).
 using System;
 using System.Collections.Generic;

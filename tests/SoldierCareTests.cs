@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Level;
 
-// Jobs 19, 20, 21, 22, 26, 27: soldier care, throwing, spots, the reward crate, the banner, time and camera.
+// Soldier care, throwing, spots, the reward crate, the banner, time and camera.
 public class SoldierCareTests
 {
 	static bool On(string name) { return ui[name].activeSelf; }

@@ -1,4 +1,4 @@
-// Jobs 8 (upgrades map) and 9 (shop): the screens built as their scenes hold them, tapped through Button.
+// The upgrades map and the shop: the screens built as their scenes hold them, tapped through Button.
 using UnityEngine;
 using Xunit;
 using OnePF;

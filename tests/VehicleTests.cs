@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Level;
 
-// Jobs 23-25: sentry guns, the drone, the bulldozer and the APC, on the level that Level builds.
+// Sentry guns, the drone, the bulldozer and the APC, on the level that Level builds.
 public class VehicleTests
 {
 	static string Confirm { get { return ui["Confirm"].GetComponent<TextMesh>().text; } }
