@@ -55,32 +55,32 @@ public class ZombieBasicBehavior : MonoBehaviour
 		}
 		else
 		{
-			int num = MissionManager.GetEnemyType();
-			int num2 = MissionManager.GetEnemyMinType();
-			rndNr = UnityEngine.Random.Range(0, num);
-			if (rndNr < num2)
+			int enemyType = MissionManager.GetEnemyType();
+			int enemyMinType = MissionManager.GetEnemyMinType();
+			rndNr = UnityEngine.Random.Range(0, enemyType);
+			if (rndNr < enemyMinType)
 			{
 				rndNr = 2;
 			}
 		}
-		float num3 = 1.3f;
-		float num4 = 0.65f;
+		float speedMax = 1.3f;
+		float speedMin = 0.65f;
 		damage = MissionManager.GetZombieDamage();
 		if (createBoss > 0)
 		{
 			createBoss--;
-			int num5 = createBoss % bossPrefab.Length;
+			int bossType = createBoss % bossPrefab.Length;
 			if (MissionManager.wave < 20)
 			{
-				num5 = 0;
+				bossType = 0;
 			}
 			boss = true;
 			moveType = 1;
 			agent.speed = 1f;
-			num4 = 0.65f;
-			num3 = 1f;
-			Zombie = (GameObject)(object)Instantiate((UnityEngine.Object)bossPrefab[num5], _transform.position, _transform.rotation);
-			if (num5 == 1)
+			speedMin = 0.65f;
+			speedMax = 1f;
+			Zombie = (GameObject)Instantiate(bossPrefab[bossType], _transform.position, _transform.rotation);
+			if (bossType == 1)
 			{
 				damage *= 2;
 				HP *= 35;
@@ -94,18 +94,18 @@ public class ZombieBasicBehavior : MonoBehaviour
 				HP *= 50;
 			}
 			maxHP = HP;
-			GameObject gameObject = (GameObject)(object)Instantiate(Resources.Load("SoldierInfo"), ((Component)this).transform.position, Quaternion.identity);
-			gameObject.transform.parent = ((Component)this).transform;
-			Vector3 localPosition = gameObject.transform.localPosition;
+			GameObject infoGO = (GameObject)Instantiate(Resources.Load("SoldierInfo"), transform.position, Quaternion.identity);
+			infoGO.transform.parent = transform;
+			Vector3 localPosition = infoGO.transform.localPosition;
 			localPosition.y = 1f;
-			gameObject.transform.localPosition = localPosition;
-			info = (SoldierInfo)(object)gameObject.GetComponent(typeof(SoldierInfo));
+			infoGO.transform.localPosition = localPosition;
+			info = (SoldierInfo)infoGO.GetComponent(typeof(SoldierInfo));
 			UpdateInfo();
 		}
 		else if (rndNr > 4f)
 		{
-			int num11 = UnityEngine.Random.Range(0, ((Array)spitterPrefab).Length);
-			if (num11 == 0)
+			int kind = UnityEngine.Random.Range(0, spitterPrefab.Length);
+			if (kind == 0)
 			{
 				damage *= 0.8f;
 				spitter = true;
@@ -120,9 +120,9 @@ public class ZombieBasicBehavior : MonoBehaviour
 			}
 			moveType = 14;
 			agent.speed = 6.5f;
-			num4 = 0.65f;
-			num3 = 0.7f;
-			Zombie = (GameObject)(object)Instantiate((UnityEngine.Object)spitterPrefab[num11], _transform.position, _transform.rotation);
+			speedMin = 0.65f;
+			speedMax = 0.7f;
+			Zombie = (GameObject)Instantiate(spitterPrefab[kind], _transform.position, _transform.rotation);
 			maxHP = HP;
 		}
 		else
@@ -132,80 +132,80 @@ public class ZombieBasicBehavior : MonoBehaviour
 			case 0:
 				moveType = 1;
 				agent.speed = 1f;
-				num4 = 0.65f;
-				num3 = 1f;
+				speedMin = 0.65f;
+				speedMax = 1f;
 				break;
 			case 1:
 				moveType = 2;
 				agent.speed = 1f;
-				num4 = 1f;
-				num3 = 1.5f;
+				speedMin = 1f;
+				speedMax = 1.5f;
 				break;
 			case 2:
 				moveType = 5;
 				agent.speed = 2f;
-				num4 = 0.5f;
-				num3 = 0.7f;
+				speedMin = 0.5f;
+				speedMax = 0.7f;
 				break;
 			case 3:
 				moveType = 14;
 				agent.speed = 6.5f;
-				num4 = 0.65f;
-				num3 = 0.7f;
+				speedMin = 0.65f;
+				speedMax = 0.7f;
 				break;
 			default:
 				moveType = 12;
 				agent.speed = 6.5f;
-				num4 = 1f;
-				num3 = 1.2f;
+				speedMin = 1f;
+				speedMax = 1.2f;
 				break;
 			}
-			int num11 = UnityEngine.Random.Range(0, ((Array)createThis).Length);
-			Zombie = (GameObject)(object)Instantiate((UnityEngine.Object)createThis[num11], _transform.position, _transform.rotation);
-			if (num11 == 0)
+			int kind = UnityEngine.Random.Range(0, createThis.Length);
+			Zombie = (GameObject)Instantiate(createThis[kind], _transform.position, _transform.rotation);
+			if (kind == 0)
 			{
 				HP = (int)(HP * 1.3f);
 				damage *= 1.5f;
 			}
-			if (num11 == 1)
+			if (kind == 1)
 			{
 				damage *= 1.2f;
 			}
-			if (num11 == 2)
+			if (kind == 2)
 			{
 				HP = (int)(HP * 0.7f);
 			}
 		}
-		Zombie.transform.parent = ((Component)this).transform;
-		pShadow = ((Component)Zombie.transform.Find("shadow")).gameObject;
-		GameObject gameObject2 = GameObject.Find("Team");
-		if ((bool)(UnityEngine.Object)gameObject2)
+		Zombie.transform.parent = transform;
+		pShadow = Zombie.transform.Find("shadow").gameObject;
+		GameObject teamGO = GameObject.Find("Team");
+		if (teamGO)
 		{
-			team = (TeamManager)(object)gameObject2.GetComponent(typeof(TeamManager));
-			monsterScript = (MonsterScript)(object)gameObject2.GetComponent(typeof(MonsterScript));
-			monsterScript.AddMonster(((Component)this).gameObject, moveType == 5);
+			team = (TeamManager)teamGO.GetComponent(typeof(TeamManager));
+			monsterScript = (MonsterScript)teamGO.GetComponent(typeof(MonsterScript));
+			monsterScript.AddMonster(gameObject, moveType == 5);
 			pTarget = team.GetNearestMemeber(_transform.position);
 		}
-		Vector3 localEulerAngles = ((Component)this).transform.localEulerAngles;
+		Vector3 localEulerAngles = transform.localEulerAngles;
 		localEulerAngles.x = 0f;
-		((Component)this).transform.localEulerAngles = localEulerAngles;
+		transform.localEulerAngles = localEulerAngles;
 		Zombie.animation["fallBack"].speed = 0.7f;
-		float num15 = UnityEngine.Random.Range(num4, num3);
-		agent.speed *= num15;
-		Zombie.animation["walk"].speed = num15;
-		Zombie.animation["crawl"].speed = num15;
-		Zombie.animation["shamble"].speed = num15;
-		Zombie.animation["run"].speed = num15;
-		Zombie.animation["zombieRun"].speed = num15;
+		float speed = UnityEngine.Random.Range(speedMin, speedMax);
+		agent.speed *= speed;
+		Zombie.animation["walk"].speed = speed;
+		Zombie.animation["crawl"].speed = speed;
+		Zombie.animation["shamble"].speed = speed;
+		Zombie.animation["run"].speed = speed;
+		Zombie.animation["zombieRun"].speed = speed;
 		Zombie.animation["eat1"].speed = UnityEngine.Random.Range(0.7f, 1.1f);
 		Zombie.animation["eat2"].speed = UnityEngine.Random.Range(0.7f, 1.1f);
-		yield return (object)new WaitForSeconds(1.5f);
+		yield return new WaitForSeconds(1.5f);
 		immune = false;
 	}
 
 	public virtual void UpdateInfo()
 	{
-		if (!(bool)(UnityEngine.Object)info)
+		if (!info)
 		{
 			return;
 		}
@@ -238,7 +238,7 @@ public class ZombieBasicBehavior : MonoBehaviour
 			Stop();
 			FindTarget();
 		}
-		if ((bool)(UnityEngine.Object)pTarget)
+		if (pTarget)
 		{
 			if (!CheckAttack() && zombieState == 0)
 			{
@@ -258,11 +258,11 @@ public class ZombieBasicBehavior : MonoBehaviour
 
 	public virtual void FindTarget()
 	{
-		if ((bool)(UnityEngine.Object)team)
+		if (team)
 		{
-			pTarget = team.GetNearestMemeber(((Component)this).transform.position);
+			pTarget = team.GetNearestMemeber(transform.position);
 		}
-		if ((bool)(UnityEngine.Object)pTarget)
+		if (pTarget)
 		{
 			targetPos = pTarget.transform.position;
 		}
@@ -270,7 +270,7 @@ public class ZombieBasicBehavior : MonoBehaviour
 
 	public virtual bool TargetDiedOrMoved()
 	{
-		if ((UnityEngine.Object)pTarget == (UnityEngine.Object)null)
+		if (pTarget == null)
 		{
 			return true;
 		}
@@ -280,8 +280,8 @@ public class ZombieBasicBehavior : MonoBehaviour
 			targetPos = Vector3.up;
 			return true;
 		}
-		Soldier obj = (Soldier)(object)pTarget.GetComponent(typeof(Soldier));
-		if ((bool)(UnityEngine.Object)obj && obj.IsAlive())
+		Soldier soldier = (Soldier)pTarget.GetComponent(typeof(Soldier));
+		if (soldier && soldier.IsAlive())
 		{
 			return false;
 		}
@@ -325,17 +325,17 @@ public class ZombieBasicBehavior : MonoBehaviour
 		}
 		if (moveType == 5f)
 		{
-			Instantiate((UnityEngine.Object)blood, ((Component)this).transform.position - new Vector3(0f, 1f, 0f), ((Component)this).transform.rotation);
+			Instantiate(blood, transform.position - new Vector3(0f, 1f, 0f), transform.rotation);
 			damage.w /= 3f;
 		}
 		else
 		{
-			Instantiate((UnityEngine.Object)blood, ((Component)this).transform.position, ((Component)this).transform.rotation);
+			Instantiate(blood, transform.position, transform.rotation);
 		}
-		bool flag = false;
-		if (!(damage.w >= 0f))
+		bool critical = false;
+		if (damage.w < 0f)
 		{
-			flag = true;
+			critical = true;
 			if (boss)
 			{
 				damage.w *= -3f;
@@ -350,11 +350,11 @@ public class ZombieBasicBehavior : MonoBehaviour
 		UpdateInfo();
 		if (moveType != 5f && !boss)
 		{
-			((Component)this).transform.LookAt(damage);
+			transform.LookAt(damage);
 		}
 		if (HP < 1)
 		{
-			if (givecash && flag && (bool)(UnityEngine.Object)team)
+			if (givecash && critical && team)
 			{
 				if (boss)
 				{
@@ -423,13 +423,13 @@ public class ZombieBasicBehavior : MonoBehaviour
 				Zombie.animation.CrossFade("fallToFace", 0.1f);
 				break;
 			}
-			float num2 = ((Component)this).transform.position.y - Time.deltaTime * Zombie.animation["fallToFace"].time;
-			Vector3 vector = ((Component)this).transform.position;
-			vector.y = num2;
-			((Component)this).transform.position = vector;
-			if (!(((Component)this).transform.position.y >= -1f))
+			float y = transform.position.y - Time.deltaTime * Zombie.animation["fallToFace"].time;
+			Vector3 pos = transform.position;
+			pos.y = y;
+			transform.position = pos;
+			if (transform.position.y < -1f)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+				UnityEngine.Object.Destroy(gameObject);
 			}
 			break;
 		}
@@ -458,13 +458,13 @@ public class ZombieBasicBehavior : MonoBehaviour
 				Zombie.animation.CrossFade("fallBack", 0.1f);
 				break;
 			}
-			float num6 = ((Component)this).transform.position.y - Time.deltaTime * Zombie.animation["fallBack"].time;
-			Vector3 vector2 = ((Component)this).transform.position;
-			vector2.y = num6;
-			((Component)this).transform.position = vector2;
-			if (!(((Component)this).transform.position.y >= -1f))
+			float y = transform.position.y - Time.deltaTime * Zombie.animation["fallBack"].time;
+			Vector3 pos = transform.position;
+			pos.y = y;
+			transform.position = pos;
+			if (transform.position.y < -1f)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+				UnityEngine.Object.Destroy(gameObject);
 			}
 			break;
 		}
@@ -509,12 +509,12 @@ public class ZombieBasicBehavior : MonoBehaviour
 
 	public virtual bool CheckAttack()
 	{
-		if ((UnityEngine.Object)pTarget == (UnityEngine.Object)null)
+		if (pTarget == null)
 		{
 			return false;
 		}
-		Vector3 vector = ((Component)this).transform.position - pTarget.transform.position;
-		if (!(vector.sqrMagnitude < (float)range))
+		Vector3 vector = transform.position - pTarget.transform.position;
+		if (vector.sqrMagnitude >= range)
 		{
 			return false;
 		}
@@ -526,7 +526,7 @@ public class ZombieBasicBehavior : MonoBehaviour
 		stateChangerCD = 1f;
 		if (spitter)
 		{
-			((MonoBehaviour)this).StartCoroutine_Auto(ThrowMeat());
+			StartCoroutine_Auto(ThrowMeat());
 			if (boss)
 			{
 				delay = 1.5f;
@@ -543,26 +543,26 @@ public class ZombieBasicBehavior : MonoBehaviour
 		else
 		{
 			delay = 1f;
-			((MonoBehaviour)this).StartCoroutine_Auto(DelayedHit());
+			StartCoroutine_Auto(DelayedHit());
 		}
 		return true;
 	}
 
 	public virtual IEnumerator DelayedHit()
 	{
-		yield return (object)new WaitForSeconds(0.2f);
-		if ((UnityEngine.Object)pTarget != (UnityEngine.Object)null && HP > 0)
+		yield return new WaitForSeconds(0.2f);
+		if (pTarget != null && HP > 0)
 		{
-			pTarget.SendMessage("Hit", (object)new Vector4(0f, 0f, 0f, damage));
+			pTarget.SendMessage("Hit", new Vector4(0f, 0f, 0f, damage));
 		}
 	}
 
 	public virtual IEnumerator ThrowMeat()
 	{
-		GameObject grenade = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)grenadePrefab, ((Component)this).transform.position + new Vector3(0f, 1f, 0f), Quaternion.identity);
-		grenade.SendMessage("SetTargetGO", (object)pTarget);
-		yield return (object)new WaitForSeconds(0.2f);
-		if ((bool)(UnityEngine.Object)grenade)
+		GameObject grenade = (GameObject)UnityEngine.Object.Instantiate(grenadePrefab, transform.position + new Vector3(0f, 1f, 0f), Quaternion.identity);
+		grenade.SendMessage("SetTargetGO", pTarget);
+		yield return new WaitForSeconds(0.2f);
+		if (grenade)
 		{
 			grenade.SendMessage("SetDamage", -1 * damage);
 		}
@@ -570,7 +570,7 @@ public class ZombieBasicBehavior : MonoBehaviour
 
 	public virtual void ChangeState()
 	{
-		if (!(stateChangerCD < 0f))
+		if (stateChangerCD >= 0f)
 		{
 			return;
 		}
@@ -607,7 +607,7 @@ public class ZombieBasicBehavior : MonoBehaviour
 		if (!(boss || HP < 1 || zombieState == 22))
 		{
 			zombieState = UnityEngine.Random.Range(23, 25);
-			((Component)this).transform.Rotate(0f, UnityEngine.Random.Range(-140, 140), 0f);
+			transform.Rotate(0f, UnityEngine.Random.Range(-140, 140), 0f);
 			stateChangerCD = UnityEngine.Random.Range(time, time * 2f);
 			agent.Stop();
 		}
@@ -617,7 +617,7 @@ public class ZombieBasicBehavior : MonoBehaviour
 	{
 		if (!boss && HP >= 1 && moveType == 5f)
 		{
-			((UnityEngine.Object)((Component)this).gameObject).name = "zombie";
+			gameObject.name = "zombie";
 			moveType = 1;
 			zombieState = 1;
 			agent.speed = 1f;
@@ -627,13 +627,13 @@ public class ZombieBasicBehavior : MonoBehaviour
 
 	public virtual IEnumerator SetFire(float dam)
 	{
-		if ((bool)(UnityEngine.Object)fire || boss || HP < 1)
+		if (fire || boss || HP < 1)
 		{
 			yield break;
 		}
-		fire = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)firePrefab, ((Component)this).transform.position + Vector3.up, Quaternion.identity);
+		fire = (GameObject)UnityEngine.Object.Instantiate(firePrefab, transform.position + Vector3.up, Quaternion.identity);
 		fire.transform.Rotate(-90f, 0f, 0f);
-		fire.transform.parent = ((Component)this).transform;
+		fire.transform.parent = transform;
 		GetUp();
 		fireDamage = (int)dam;
 		while (HP > 0)
@@ -644,7 +644,7 @@ public class ZombieBasicBehavior : MonoBehaviour
 			{
 				Die(true);
 			}
-			yield return (object)new WaitForSeconds(1f);
+			yield return new WaitForSeconds(1f);
 		}
 	}
 
@@ -652,8 +652,8 @@ public class ZombieBasicBehavior : MonoBehaviour
 	{
 		zombieSFX.play = true;
 		zombieSFX.boss = boss;
-		zombieSFX.playPos = ((Component)this).transform.position;
-		if ((bool)(UnityEngine.Object)team && givecash)
+		zombieSFX.playPos = transform.position;
+		if (team && givecash)
 		{
 			if (boss)
 			{
@@ -674,12 +674,12 @@ public class ZombieBasicBehavior : MonoBehaviour
 			zombieState = 7;
 		}
 		stateChangerCD = 10f;
-		if ((bool)(UnityEngine.Object)monsterScript)
+		if (monsterScript)
 		{
-			monsterScript.Remove(((Component)this).gameObject);
+			monsterScript.Remove(gameObject);
 		}
-		((Behaviour)agent).enabled = false;
-		if ((bool)(UnityEngine.Object)pShadow)
+		agent.enabled = false;
+		if (pShadow)
 		{
 			pShadow.SetActive(false);
 		}
