@@ -15,17 +15,17 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	private float stateChangerCD;
 
-	private string animIdle;
+	private string animIdle = "idle_01";
 
-	private string animRun;
+	private string animRun = "run_fast";
 
-	private string animAttack;
+	private string animAttack = "attack_01";
 
-	private string animDeath;
+	private string animDeath = "death_01";
 
-	private string animEat;
+	private string animEat = "eat";
 
-	private string animHit;
+	private string animHit = "hit_01";
 
 	public GameObject blood;
 
@@ -33,9 +33,9 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	public GameObject firePrefab;
 
-	private int maxHP;
+	private int maxHP = 200;
 
-	private int HP;
+	private int HP = 120;
 
 	private NavMeshAgent agent;
 
@@ -45,50 +45,33 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	private TeamManager team;
 
-	private bool immune;
+	private bool immune = true;
 
 	private float attackTime;
 
 	private float delay;
 
-	private Vector3 targetPos;
+	private Vector3 targetPos = Vector3.zero;
 
-	private float damage;
+	private float damage = 10f;
 
 	private SoldierInfo info;
 
 	private GameObject fire;
 
-	public bool givecash;
+	public bool givecash = true;
 
-	private int fireDamage;
-
-	public ZombieDogBehaviour()
-	{
-		animIdle = "idle_01";
-		animRun = "run_fast";
-		animAttack = "attack_01";
-		animDeath = "death_01";
-		animEat = "eat";
-		animHit = "hit_01";
-		maxHP = 200;
-		HP = 120;
-		immune = true;
-		targetPos = Vector3.zero;
-		damage = 10f;
-		givecash = true;
-		fireDamage = 10;
-	}
+	private int fireDamage = 10;
 
 	public virtual IEnumerator Start()
 	{
 		GameObject go = GameObject.Find("Team");
-		if ((bool)(UnityEngine.Object)go)
+		if (go)
 		{
 			team = (TeamManager)go.GetComponent(typeof(TeamManager));
 			monsterScript = (MonsterScript)go.GetComponent(typeof(MonsterScript));
 			monsterScript.AddDog(gameObject);
-			pTarget = team.GetNearestMemeber(base.transform.position);
+			pTarget = team.GetNearestMemeber(transform.position);
 		}
 		HP = MissionManager.GetZombieHP() / 2;
 		agent = (NavMeshAgent)GetComponent(typeof(NavMeshAgent));
@@ -96,13 +79,13 @@ public class ZombieDogBehaviour : MonoBehaviour
 		attackTime = Time.time + 2f;
 		float size = UnityEngine.Random.Range(0f, 1f);
 		size = 1 + size * size * size * size;
-		base.transform.localScale = new Vector3(size, size, size);
-		HP = (int)((float)HP * (size * size));
+		transform.localScale = new Vector3(size, size, size);
+		HP = (int)(HP * (size * size));
 		maxHP = HP;
 		damage = MissionManager.GetZombieDamage() * size;
-		Vector3 angles = base.transform.localEulerAngles;
+		Vector3 angles = transform.localEulerAngles;
 		angles.x = 0f;
-		base.transform.localEulerAngles = angles;
+		transform.localEulerAngles = angles;
 		bones.animation[animDeath].speed = 1;
 		float rnd = 1.6f / size;
 		agent.speed *= rnd * 1.2f;
@@ -115,7 +98,7 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	public virtual void UpdateInfo()
 	{
-		if ((bool)(UnityEngine.Object)info)
+		if (info)
 		{
 			info.HP = HP;
 			info.maxHP = maxHP;
@@ -133,7 +116,7 @@ public class ZombieDogBehaviour : MonoBehaviour
 	public virtual void AI()
 	{
 		delay -= Time.deltaTime;
-		if (!(delay > 0f))
+		if (delay <= 0f)
 		{
 			delay = 0.5f;
 			if (state == 5)
@@ -145,14 +128,14 @@ public class ZombieDogBehaviour : MonoBehaviour
 				Stop();
 				FindTarget();
 			}
-			if ((bool)(UnityEngine.Object)pTarget && state == 0)
+			if (pTarget && state == 0)
 			{
 				targetPos = pTarget.transform.position;
 				agent.destination = targetPos;
 				ChangeState(1);
 				delay = 1f;
 			}
-			if (!(bool)(UnityEngine.Object)pTarget && state == 1)
+			if (!pTarget && state == 1)
 			{
 				agent.Stop();
 				ChangeState(0);
@@ -164,11 +147,11 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	public virtual void FindTarget()
 	{
-		if ((bool)(UnityEngine.Object)team)
+		if (team)
 		{
-			pTarget = team.GetNearestMemeber(base.transform.position);
+			pTarget = team.GetNearestMemeber(transform.position);
 		}
-		if ((bool)(UnityEngine.Object)pTarget)
+		if (pTarget)
 		{
 			targetPos = pTarget.transform.position;
 		}
@@ -176,7 +159,7 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	public virtual bool TargetDiedOrMoved()
 	{
-		if (!(bool)(UnityEngine.Object)pTarget)
+		if (!pTarget)
 		{
 			return true;
 		}
@@ -187,7 +170,7 @@ public class ZombieDogBehaviour : MonoBehaviour
 			return true;
 		}
 		Soldier soldier = (Soldier)pTarget.GetComponent(typeof(Soldier));
-		if ((bool)(UnityEngine.Object)soldier && soldier.IsAlive())
+		if (soldier && soldier.IsAlive())
 		{
 			return false;
 		}
@@ -206,10 +189,10 @@ public class ZombieDogBehaviour : MonoBehaviour
 		}
 		if (state == 3)
 		{
-			Vector3 position = base.transform.position;
-			position.y = base.transform.position.y - Time.deltaTime * bones.animation[animDeath].time;
-			base.transform.position = position;
-			if (base.transform.position.y < -1f)
+			Vector3 position = transform.position;
+			position.y = transform.position.y - Time.deltaTime * bones.animation[animDeath].time;
+			transform.position = position;
+			if (transform.position.y < -1f)
 			{
 				UnityEngine.Object.Destroy(gameObject);
 			}
@@ -237,19 +220,19 @@ public class ZombieDogBehaviour : MonoBehaviour
 		{
 			damage.w *= 3f;
 		}
-		UnityEngine.Object.Instantiate(blood, base.transform.position - new Vector3(0f, 1f, 0f), base.transform.rotation);
+		UnityEngine.Object.Instantiate(blood, transform.position - new Vector3(0f, 1f, 0f), transform.rotation);
 		bool critical = false;
 		if (damage.w < 0f)
 		{
 			damage.w *= -3f;
 			critical = true;
 		}
-		HP = (int)((float)HP - damage.w);
+		HP = (int)(HP - damage.w);
 		damage.w = 0f;
 		UpdateInfo();
 		if (HP < 1)
 		{
-			if ((bool)(UnityEngine.Object)team && givecash)
+			if (team && givecash)
 			{
 				team.AddCashZombie();
 				if (critical)
@@ -260,7 +243,7 @@ public class ZombieDogBehaviour : MonoBehaviour
 			agent.Stop();
 			ChangeState(3);
 			stateChangerCD = 10f;
-			if ((bool)(UnityEngine.Object)monsterScript)
+			if (monsterScript)
 			{
 				monsterScript.RemoveDog(gameObject);
 			}
@@ -300,21 +283,21 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	public virtual void CheckAttack()
 	{
-		if (!(attackTime > Time.time) && !(pTarget == null))
+		if (attackTime <= Time.time && pTarget != null)
 		{
 			float captureDistance = 6.25f;
-			if ((base.transform.position - pTarget.transform.position).sqrMagnitude < captureDistance)
+			if ((transform.position - pTarget.transform.position).sqrMagnitude < captureDistance)
 			{
 				agent.Stop();
 				ChangeState(2);
 				stateChangerCD = 1f;
-				base.transform.LookAt(pTarget.transform);
-				Vector3 angles = base.transform.eulerAngles;
+				transform.LookAt(pTarget.transform);
+				Vector3 angles = transform.eulerAngles;
 				angles.x = 0f;
-				base.transform.eulerAngles = angles;
-				angles = base.transform.eulerAngles;
+				transform.eulerAngles = angles;
+				angles = transform.eulerAngles;
 				angles.z = 0f;
-				base.transform.eulerAngles = angles;
+				transform.eulerAngles = angles;
 				attackTime = Time.time + 1f;
 				StartCoroutine(DelayedHit());
 			}
@@ -336,7 +319,7 @@ public class ZombieDogBehaviour : MonoBehaviour
 
 	public virtual void ChangeStateAuto()
 	{
-		if (!(stateChangerCD >= 0f))
+		if (stateChangerCD < 0f)
 		{
 			stateChangerCD = 4.5f + UnityEngine.Random.value;
 			switch (state)
@@ -363,7 +346,7 @@ public class ZombieDogBehaviour : MonoBehaviour
 		if (HP >= 1 && state != 5)
 		{
 			ChangeState(5);
-			base.transform.Rotate(0f, UnityEngine.Random.Range(-140, 140), 0f);
+			transform.Rotate(0f, UnityEngine.Random.Range(-140, 140), 0f);
 			stateChangerCD = UnityEngine.Random.Range(time, time * 2f);
 			agent.Stop();
 		}
@@ -377,9 +360,9 @@ public class ZombieDogBehaviour : MonoBehaviour
 	{
 		if (!fire)
 		{
-			fire = (GameObject)UnityEngine.Object.Instantiate(firePrefab, base.transform.position + Vector3.up * 0.1f, Quaternion.identity);
+			fire = (GameObject)UnityEngine.Object.Instantiate(firePrefab, transform.position + Vector3.up * 0.1f, Quaternion.identity);
 			fire.transform.Rotate(-90f, 0f, 0f);
-			fire.transform.parent = base.transform;
+			fire.transform.parent = transform;
 			fireDamage = (int)(dam * 3f);
 			while (HP > 0)
 			{
@@ -387,14 +370,14 @@ public class ZombieDogBehaviour : MonoBehaviour
 				UpdateInfo();
 				if (HP < 1)
 				{
-					if ((bool)(UnityEngine.Object)team)
+					if (team)
 					{
 						team.AddCashZombie();
 					}
 					agent.Stop();
 					ChangeState(3);
 					stateChangerCD = 10f;
-					if ((bool)(UnityEngine.Object)monsterScript)
+					if (monsterScript)
 					{
 						monsterScript.RemoveDog(gameObject);
 					}
