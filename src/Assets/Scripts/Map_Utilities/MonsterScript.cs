@@ -6,29 +6,12 @@ using Object = UnityEngine.Object;
 [Serializable]
 public class MonsterScript : MonoBehaviour
 {
-    public UnityScript.Lang.Array enemy;
-    public UnityScript.Lang.Array bird;
-    public UnityScript.Lang.Array dog;
+    public UnityScript.Lang.Array enemy = new UnityScript.Lang.Array(typeof(GameObject));
+    public UnityScript.Lang.Array bird = new UnityScript.Lang.Array(typeof(GameObject));
+    public UnityScript.Lang.Array dog = new UnityScript.Lang.Array(typeof(GameObject));
     private int dogMax;
-    private int teslaHits;
+    private int teslaHits = 3;
     private float teslaRangePlus;
-
-    public MonsterScript()
-    {
-        enemy = new UnityScript.Lang.Array(new object[1]
-        {
-            typeof (GameObject)
-        });
-        bird = new UnityScript.Lang.Array(new object[1]
-        {
-            typeof (GameObject)
-        });
-        dog = new UnityScript.Lang.Array(new object[1]
-        {
-            typeof (GameObject)
-        });
-        teslaHits = 3;
-    }
 
     public virtual void Start()
     {
@@ -120,8 +103,8 @@ public class MonsterScript : MonoBehaviour
             var gameObject = enemy[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy)
             {
-                var vector3 = gameObject.transform.position - pos;
-                if (vector3.sqrMagnitude < range && Vector3.Dot(Vector3.Normalize(vector3), dir) > mDot)
+                var v = gameObject.transform.position - pos;
+                if (v.sqrMagnitude < range && Vector3.Dot(Vector3.Normalize(v), dir) > mDot)
                     return gameObject;
             }
         }
@@ -132,17 +115,17 @@ public class MonsterScript : MonoBehaviour
     {
         var length = enemy.length;
         range *= range;
-        Vector3 vector3_1 = dir;
-        vector3_1.x = dir.z;
-        vector3_1.z = -dir.x;
-        var vector3_2 = vector3_1 * 0.8f;
+        Vector3 side = dir;
+        side.x = dir.z;
+        side.z = -dir.x;
+        var halfWidth = side * 0.8f;
         for (var index = 0; index < length; ++index)
         {
             var gameObject = enemy[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (crawlers || gameObject.name != "c"))
             {
-                var vector3_3 = gameObject.transform.position - pos;
-                if (vector3_3.sqrMagnitude < range && Vector3.Dot(vector3_3, dir) > 0.0 && Vector3.Dot(vector3_3 - vector3_2, vector3_2) < 0.0 && Vector3.Dot(vector3_3 + vector3_2, -vector3_2) < 0.0)
+                var v = gameObject.transform.position - pos;
+                if (v.sqrMagnitude < range && Vector3.Dot(v, dir) > 0f && Vector3.Dot(v - halfWidth, halfWidth) < 0f && Vector3.Dot(v + halfWidth, -halfWidth) < 0f)
                     return gameObject;
             }
         }
@@ -168,84 +151,84 @@ public class MonsterScript : MonoBehaviour
         teslaRangePlus = 2f;
     }
 
-    public virtual void ElectroChain(Vector3 startPos, GameObject enemy, float range, GameObject prefab, float damage)
+    public virtual void ElectroChain(Vector3 startPos, GameObject monster, float range, GameObject prefab, float damage)
     {
-        var num = 2f;
+        var height = 2f;
         range += teslaRangePlus;
-        CreateElectro(startPos, enemy.transform.position + Vector3.up * num, prefab);
-        enemy.SendMessage("GetUpHit", new Vector4(startPos.x, 0.0f, startPos.z, damage));
-        var monsters = Get_n_Monsters(enemy.transform.position, range, teslaHits, enemy);
-        startPos = enemy.transform.position + Vector3.up * num;
+        CreateElectro(startPos, monster.transform.position + Vector3.up * height, prefab);
+        monster.SendMessage("GetUpHit", new Vector4(startPos.x, 0.0f, startPos.z, damage));
+        var monsters = Get_n_Monsters(monster.transform.position, range, teslaHits, monster);
+        startPos = monster.transform.position + Vector3.up * height;
         for (var index = 0; index < teslaHits; ++index)
         {
             if (!monsters[index]) return;
-            enemy = monsters[index];
-            CreateElectro(startPos, enemy.transform.position + Vector3.up * num, prefab);
-            enemy.SendMessage("GetUpHit", new Vector4(startPos.x, 0.0f, startPos.z, damage));
-            startPos = enemy.transform.position + Vector3.up * num;
+            monster = monsters[index];
+            CreateElectro(startPos, monster.transform.position + Vector3.up * height, prefab);
+            monster.SendMessage("GetUpHit", new Vector4(startPos.x, 0.0f, startPos.z, damage));
+            startPos = monster.transform.position + Vector3.up * height;
         }
     }
 
     public virtual void CreateElectro(Vector3 startPos, Vector3 endPos, GameObject prefab)
     {
-        GameObject gameObject = (GameObject) Instantiate(prefab, (startPos + endPos) / 2f, Quaternion.identity);
-        gameObject.SetActive(true);
-        var num = (startPos - endPos).magnitude + 0.4f;
-        var localScale = gameObject.transform.localScale;
-        localScale.y = num;
-        gameObject.transform.localScale = localScale;
-        localScale = gameObject.transform.localScale;
-        localScale.x += num * 0.05f;
-        gameObject.transform.localScale = localScale;
-        gameObject.transform.LookAt(startPos);
-        var eulerAngles = gameObject.transform.localEulerAngles;
+        GameObject electro = (GameObject) Instantiate(prefab, (startPos + endPos) / 2f, Quaternion.identity);
+        electro.SetActive(true);
+        var length = (startPos - endPos).magnitude + 0.4f;
+        var localScale = electro.transform.localScale;
+        localScale.y = length;
+        electro.transform.localScale = localScale;
+        localScale = electro.transform.localScale;
+        localScale.x += length * 0.05f;
+        electro.transform.localScale = localScale;
+        electro.transform.LookAt(startPos);
+        var eulerAngles = electro.transform.localEulerAngles;
         eulerAngles.x += 90f;
-        gameObject.transform.localEulerAngles = eulerAngles;
-        Destroy(gameObject, 0.4f);
+        electro.transform.localEulerAngles = eulerAngles;
+        Destroy(electro, 0.4f);
     }
 
     public virtual GameObject[] Get_n_Monsters(Vector3 pos, float range, int num, GameObject except)
     {
         var length = enemy.length;
-        var gameObjectArray = new GameObject[num];
-        var index1 = 0;
+        var monsters = new GameObject[num];
+        var count = 0;
         range *= range;
-        for (var index2 = 0; index2 < length; ++index2)
+        for (var index = 0; index < length; ++index)
         {
-            var gameObject = enemy[index2] as GameObject;
+            var gameObject = enemy[index] as GameObject;
             if (gameObject != except && gameObject && gameObject.activeInHierarchy)
             {
                 var sqrMagnitude = (gameObject.transform.position - pos).sqrMagnitude;
                 if (sqrMagnitude < range)
                 {
-                    gameObjectArray[index1] = gameObject;
-                    ++index1;
-                    if (index1 == num)
-                        return gameObjectArray;
+                    monsters[count] = gameObject;
+                    ++count;
+                    if (count == num)
+                        return monsters;
                 }
             }
         }
-        for (var index2 = index1; index2 < num; ++index2)
-            gameObjectArray[index1] = null;
-        return gameObjectArray;
+        for (var index = count; index < num; ++index)
+            monsters[index] = null;
+        return monsters;
     }
 
     public virtual object HitMonsterInFrontDist(Vector3 pos, Vector3 dir, float range, float damage)
     {
         var length = enemy.length;
         range *= range;
-        Vector3 vector3_1 = dir;
-        vector3_1.x = dir.z;
-        vector3_1.z = -dir.x;
-        var vector3_2 = vector3_1 * 0.8f;
+        Vector3 side = dir;
+        side.x = dir.z;
+        side.z = -dir.x;
+        var halfWidth = side * 0.8f;
         for (var index = 0; index < length; ++index)
         {
             var gameObject = enemy[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && gameObject.name != "c")
             {
-                var vector3_3 = gameObject.transform.position - pos;
-                var sqrMagnitude = vector3_3.sqrMagnitude;
-                if (sqrMagnitude < range && Vector3.Dot(vector3_3, dir) > 0.0 && Vector3.Dot(vector3_3 - vector3_2, vector3_2) < 0.0 && Vector3.Dot(vector3_3 + vector3_2, -vector3_2) < 0.0)
+                var v = gameObject.transform.position - pos;
+                var sqrMagnitude = v.sqrMagnitude;
+                if (sqrMagnitude < range && Vector3.Dot(v, dir) > 0f && Vector3.Dot(v - halfWidth, halfWidth) < 0f && Vector3.Dot(v + halfWidth, -halfWidth) < 0f)
                 {
                     gameObject.SendMessage("Hit", new Vector4(pos.x, 0.0f, pos.z, damage));
                     if (enemy.length != length)
@@ -263,18 +246,18 @@ public class MonsterScript : MonoBehaviour
     {
         var length = enemy.length;
         range *= range;
-        Vector3 vector3_1 = dir;
-        vector3_1.x = dir.z;
-        vector3_1.z = -dir.x;
-        var vector3_2 = vector3_1 * 0.8f;
+        Vector3 side = dir;
+        side.x = dir.z;
+        side.z = -dir.x;
+        var halfWidth = side * 0.8f;
         for (var index = 0; index < length; ++index)
         {
             var gameObject = enemy[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy)
             {
-                var vector3_3 = gameObject.transform.position - pos;
-                var sqrMagnitude = vector3_3.sqrMagnitude;
-                if (sqrMagnitude < range && Vector3.Dot(vector3_3, dir) > 0.0 && Vector3.Dot(vector3_3 - vector3_2, vector3_2) < 0.0 && Vector3.Dot(vector3_3 + vector3_2, -vector3_2) < 0.0)
+                var v = gameObject.transform.position - pos;
+                var sqrMagnitude = v.sqrMagnitude;
+                if (sqrMagnitude < range && Vector3.Dot(v, dir) > 0f && Vector3.Dot(v - halfWidth, halfWidth) < 0f && Vector3.Dot(v + halfWidth, -halfWidth) < 0f)
                 {
                     gameObject.SendMessage("SetFire", damage);
                     if (enemy.length != length)
@@ -290,15 +273,15 @@ public class MonsterScript : MonoBehaviour
 
     public virtual GameObject GetNearestBirdOrMonster(Vector3 pos, float range)
     {
-        var num = range * range;
-        var length1 = bird.length;
-        for (var index = 0; index < length1; ++index)
+        var sqrRange = range * range;
+        var length = bird.length;
+        for (var index = 0; index < length; ++index)
         {
             var gameObject = bird[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy)
             {
                 var sqrMagnitude = (gameObject.transform.position - pos).sqrMagnitude;
-                if (sqrMagnitude < num)
+                if (sqrMagnitude < sqrRange)
                     return gameObject;
             }
         }
@@ -307,13 +290,13 @@ public class MonsterScript : MonoBehaviour
 
     public virtual GameObject GetNearestMonster(Vector3 pos, float range)
     {
-        var nearestMonsterTower = GetNearestMonsterTower(pos, range);
-        if (nearestMonsterTower)
-            range = Vector3.SqrMagnitude(pos - nearestMonsterTower.transform.position);
+        var nearest = GetNearestMonsterTower(pos, range);
+        if (nearest)
+            range = Vector3.SqrMagnitude(pos - nearest.transform.position);
         else
             range *= range;
-        var length1 = bird.length;
-        for (var index = 0; index < length1; ++index)
+        var birdLength = bird.length;
+        for (var index = 0; index < birdLength; ++index)
         {
             var gameObject = bird[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy)
@@ -322,12 +305,12 @@ public class MonsterScript : MonoBehaviour
                 if (sqrMagnitude < range)
                 {
                     range = sqrMagnitude;
-                    nearestMonsterTower = gameObject;
+                    nearest = gameObject;
                 }
             }
         }
-        var length2 = dog.length;
-        for (var index = 0; index < length2; ++index)
+        var dogLength = dog.length;
+        for (var index = 0; index < dogLength; ++index)
         {
             var gameObject = dog[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy)
@@ -336,22 +319,22 @@ public class MonsterScript : MonoBehaviour
                 if (sqrMagnitude < range)
                 {
                     range = sqrMagnitude;
-                    nearestMonsterTower = gameObject;
+                    nearest = gameObject;
                 }
             }
         }
-        return nearestMonsterTower;
+        return nearest;
     }
 
     public virtual GameObject GetNearestMonsterGround(Vector3 pos, float range)
     {
-        var nearestMonsterTower = GetNearestMonsterTower(pos, range);
+        var nearest = GetNearestMonsterTower(pos, range);
         var length = dog.length;
         if (length < 1)
-            return nearestMonsterTower;
+            return nearest;
         
-        if (nearestMonsterTower)
-            range = Vector3.SqrMagnitude(pos - nearestMonsterTower.transform.position);
+        if (nearest)
+            range = Vector3.SqrMagnitude(pos - nearest.transform.position);
         else
             range *= range;
         for (var index = 0; index < length; ++index)
@@ -363,32 +346,32 @@ public class MonsterScript : MonoBehaviour
                 if (sqrMagnitude < range)
                 {
                     range = sqrMagnitude;
-                    nearestMonsterTower = gameObject;
+                    nearest = gameObject;
                 }
             }
         }
-        return nearestMonsterTower;
+        return nearest;
     }
 
     public virtual GameObject GetNearestMonsterTower(Vector3 pos, float range)
     {
-        var length1 = enemy.length;
-        GameObject gameObject1 = null;
+        var length = enemy.length;
+        GameObject nearest = null;
         range *= range;
-        for (var index = 0; index < length1; ++index)
+        for (var index = 0; index < length; ++index)
         {
-            var gameObject2 = enemy[index] as GameObject;
-            if (gameObject2 && gameObject2.activeInHierarchy)
+            var gameObject = enemy[index] as GameObject;
+            if (gameObject && gameObject.activeInHierarchy)
             {
-                var sqrMagnitude = (gameObject2.transform.position - pos).sqrMagnitude;
+                var sqrMagnitude = (gameObject.transform.position - pos).sqrMagnitude;
                 if (sqrMagnitude < range)
                 {
                     range = sqrMagnitude;
-                    gameObject1 = gameObject2;
+                    nearest = gameObject;
                 }
             }
         }
-        return gameObject1;
+        return nearest;
     }
 
     public virtual GameObject GetMonsterSentryGun(Vector3 pos, float range)
@@ -432,54 +415,54 @@ public class MonsterScript : MonoBehaviour
 
     public virtual void HitMonster(Vector3 pos, float range, float damage)
     {
-        var length1 = enemy.length;
+        var enemyLength = enemy.length;
         range *= range;
-        var index1 = 0;
-        while (index1 < length1)
+        var enemyIndex = 0;
+        while (enemyIndex < enemyLength)
         {
-            var gameObject = enemy[index1] as GameObject;
+            var gameObject = enemy[enemyIndex] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (gameObject.transform.position - pos).sqrMagnitude < range)
             {
                 gameObject.SendMessage("Hit", new Vector4(pos.x, 0.0f, pos.z, damage));
-                if (enemy.length != length1)
+                if (enemy.length != enemyLength)
                 {
-                    length1 = enemy.length;
-                    --index1;
+                    enemyLength = enemy.length;
+                    --enemyIndex;
                 }
             }
-            ++index1;
+            ++enemyIndex;
         }
-        var length2 = dog.length;
-        var index2 = 0;
-        while (index2 < length2)
+        var dogLength = dog.length;
+        var dogIndex = 0;
+        while (dogIndex < dogLength)
         {
-            var gameObject = dog[index2] as GameObject;
+            var gameObject = dog[dogIndex] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (gameObject.transform.position - pos).sqrMagnitude < range)
             {
                 gameObject.SendMessage("Hit", new Vector4(pos.x, 0.0f, pos.z, damage));
-                if (dog.length != length2)
+                if (dog.length != dogLength)
                 {
-                    length2 = dog.length;
-                    --index2;
+                    dogLength = dog.length;
+                    --dogIndex;
                 }
             }
-            ++index2;
+            ++dogIndex;
         }
-        var length3 = bird.length;
-        var index3 = 0;
-        while (index3 < length3)
+        var birdLength = bird.length;
+        var birdIndex = 0;
+        while (birdIndex < birdLength)
         {
-            var gameObject = bird[index3] as GameObject;
+            var gameObject = bird[birdIndex] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (gameObject.transform.position - pos).sqrMagnitude < range)
             {
                 gameObject.SendMessage("Hit", new Vector4(pos.x, 0.0f, pos.z, damage));
-                if (bird.length != length3)
+                if (bird.length != birdLength)
                 {
-                    length3 = bird.length;
-                    --index3;
+                    birdLength = bird.length;
+                    --birdIndex;
                 }
             }
-            ++index3;
+            ++birdIndex;
         }
     }
 
@@ -505,100 +488,100 @@ public class MonsterScript : MonoBehaviour
     public virtual void FeedMonster(Vector3 pos, float range, float feedTime)
     {
         range *= range;
-        var length1 = enemy.length;
-        var index1 = 0;
-        while (index1 < length1)
+        var enemyLength = enemy.length;
+        var enemyIndex = 0;
+        while (enemyIndex < enemyLength)
         {
-            var gameObject = enemy[index1] as GameObject;
+            var gameObject = enemy[enemyIndex] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (gameObject.transform.position - pos).sqrMagnitude < range)
             {
                 gameObject.SendMessage("Feed", feedTime);
-                if (enemy.length != length1)
+                if (enemy.length != enemyLength)
                 {
-                    length1 = enemy.length;
-                    --index1;
+                    enemyLength = enemy.length;
+                    --enemyIndex;
                 }
             }
-            ++index1;
+            ++enemyIndex;
         }
-        var length2 = dog.length;
-        var index2 = 0;
-        while (index2 < length2)
+        var dogLength = dog.length;
+        var dogIndex = 0;
+        while (dogIndex < dogLength)
         {
-            var gameObject = dog[index2] as GameObject;
+            var gameObject = dog[dogIndex] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (gameObject.transform.position - pos).sqrMagnitude < range)
             {
                 gameObject.SendMessage("Feed", feedTime);
-                if (dog.length != length2)
+                if (dog.length != dogLength)
                 {
-                    length2 = dog.length;
-                    --index2;
+                    dogLength = dog.length;
+                    --dogIndex;
                 }
             }
-            ++index2;
+            ++dogIndex;
         }
     }
 
     public virtual void SetFireMonster(Vector3 pos, float range, float damage)
     {
-        var length1 = enemy.length;
+        var enemyLength = enemy.length;
         range *= range;
-        var index1 = 0;
-        while (index1 < length1)
+        var enemyIndex = 0;
+        while (enemyIndex < enemyLength)
         {
-            var gameObject = enemy[index1] as GameObject;
+            var gameObject = enemy[enemyIndex] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (gameObject.transform.position - pos).sqrMagnitude < range)
             {
                 gameObject.SendMessage("SetFire", damage);
-                if (enemy.length != length1)
+                if (enemy.length != enemyLength)
                 {
-                    length1 = enemy.length;
-                    --index1;
+                    enemyLength = enemy.length;
+                    --enemyIndex;
                 }
             }
-            ++index1;
+            ++enemyIndex;
         }
-        var length2 = dog.length;
-        var index2 = 0;
-        while (index2 < length2)
+        var dogLength = dog.length;
+        var dogIndex = 0;
+        while (dogIndex < dogLength)
         {
-            var gameObject = dog[index2] as GameObject;
+            var gameObject = dog[dogIndex] as GameObject;
             if (gameObject && gameObject.activeInHierarchy && (gameObject.transform.position - pos).sqrMagnitude < range)
             {
                 gameObject.SendMessage("SetFire", damage);
-                if (dog.length != length2)
+                if (dog.length != dogLength)
                 {
-                    length2 = dog.length;
-                    --index2;
+                    dogLength = dog.length;
+                    --dogIndex;
                 }
             }
-            ++index2;
+            ++dogIndex;
         }
     }
 
     public virtual GameObject FindTargetForBazooka(Vector3 pos, float shootRange, float hitRange)
     {
-        var num1 = shootRange * shootRange;
-        float num2 = hitRange * hitRange;
-        var length1 = enemy.length;
-        for (var index = 0; index < length1; ++index)
+        var sqrShootRange = shootRange * shootRange;
+        float sqrHitRange = hitRange * hitRange;
+        var enemyLength = enemy.length;
+        for (var index = 0; index < enemyLength; ++index)
         {
             var gameObject = enemy[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy)
             {
                 var sqrMagnitude = (gameObject.transform.position - pos).sqrMagnitude;
-                if (sqrMagnitude < num1 && sqrMagnitude > num2)
+                if (sqrMagnitude < sqrShootRange && sqrMagnitude > sqrHitRange)
                     return gameObject;
             }
         }
-        var length2 = dog.length;
-        for (var index = 0; index < length2; ++index)
+        var dogLength = dog.length;
+        for (var index = 0; index < dogLength; ++index)
         {
             var gameObject = dog[index] as GameObject;
             if (gameObject && gameObject.activeInHierarchy)
             {
                 var sqrMagnitude = (gameObject.transform.position - pos).sqrMagnitude;
-                if (sqrMagnitude < num1 && sqrMagnitude > num2)
+                if (sqrMagnitude < sqrShootRange && sqrMagnitude > sqrHitRange)
                     return gameObject;
             }
         }
