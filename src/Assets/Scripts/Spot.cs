@@ -31,16 +31,12 @@ public class Spot : MonoBehaviour
 	
 	public virtual bool CanProtect()
 	{
-		bool local;
-		if (protect > 0) local = false; else local = true;
-		return local;
+		return protect <= 0;
 	}
 	
 	public virtual bool CanUpgrade()
 	{
-		bool local;
-		if (upgrade > 2) local = false; else local = true;
-		return local;
+		return upgrade <= 2;
 	}
 	
 	public virtual void Upgrade()

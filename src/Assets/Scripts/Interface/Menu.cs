@@ -17,19 +17,14 @@ public class Menu : MonoBehaviour
 
 	public void Start()
 	{
-		var zero = -7f;
-		var temp1 = transform.position;
-		temp1.z = zero;
-		transform.position = temp1;
+		var pos = transform.position;
+		pos.z = -7f;
+		transform.position = pos;
 		Zoom(0);
-			var height = 1.5f;
-			var temp2 = transform.position;
-			temp2.y = height;
-			transform.position = temp2;
-			var width = 0;
-			var temp3 = transform.position;
-			temp3.x = width;
-			transform.position = temp3;
+		pos = transform.position;
+		pos.y = 1.5f;
+		pos.x = 0;
+		transform.position = pos;
 
 		gameObject.SendMessage("FadeIn", 0.3f);
 
@@ -50,32 +45,28 @@ public class Menu : MonoBehaviour
 	{
 		if (MUI_data.Get(7))
 		{
-			float num = 335;
-			var temp1 = transform.localEulerAngles;
-			temp1.x = num;
-			transform.localEulerAngles = temp1;
+			var angles = transform.localEulerAngles;
+			angles.x = 335;
+			transform.localEulerAngles = angles;
 		}
 		else
 		{
-			float num2 = 0;
-			var temp2 = transform.localEulerAngles;
-			temp2.x = num2;
-			transform.localEulerAngles = temp2;
+			var angles = transform.localEulerAngles;
+			angles.x = 0;
+			transform.localEulerAngles = angles;
 		}
 		UpdateButtons();
 	}
 
 	public void UpdateButtons()
 	{
-		var cash = Trl.Get("tCash");
 		cashText.text = GlobalUtilities.getCurrentCash();
 
 		foreach (GameObject go in GameObject.FindGameObjectsWithTag("Upgrade"))
 		{
-			float num = transform.localEulerAngles.x;
-			var temp = go.transform.localEulerAngles;
-			temp.x = num;
-			go.transform.localEulerAngles = temp;
+			var angles = go.transform.localEulerAngles;
+			angles.x = transform.localEulerAngles.x;
+			go.transform.localEulerAngles = angles;
 		}
 	}
 
@@ -87,23 +78,17 @@ public class Menu : MonoBehaviour
 		speed *= (1f + (-transform.position.z - 5) / 5f);
 
 		transform.position -= (Vector3)(speed * v);
-		var temp1 = Mathf.Clamp(transform.position.x, -7, 7);
-		var temp2 = transform.position;
-		temp2.x = temp1;
-		transform.position = temp2;
-
-		var temp3 = Mathf.Clamp(transform.position.y, -20, 9);
-		var temp4 = transform.position;
-		temp4.y = temp3;
-		transform.position = temp4;
+		var pos = transform.position;
+		pos.x = Mathf.Clamp(pos.x, -7, 7);
+		pos.y = Mathf.Clamp(pos.y, -20, 9);
+		transform.position = pos;
 	}
 
 	public void Zoom(float a)
 	{
-		var temp1 = Mathf.Clamp(transform.position.z + a, zoomMin, zoomMax);
-		var temp2 = transform.position;
-		temp2.z = temp1;
-		transform.position = temp2;
+		var pos = transform.position;
+		pos.z = Mathf.Clamp(pos.z + a, zoomMin, zoomMax);
+		transform.position = pos;
 	}
 
 	public void Update()

@@ -6,11 +6,10 @@ public class MoveToSide : MonoBehaviour
 {
     public virtual void Start()
     {
-        var num1 = Screen.width * 1f / Screen.height;
-        var num2 = num1 * 3f / 4f;
-        var vector3 = transform.localPosition;
-        vector3.x *= num2;
-        transform.localPosition = vector3;
+        var aspect = Screen.width * 1f / Screen.height;
+        var pos = transform.localPosition;
+        pos.x *= aspect * 3f / 4f;
+        transform.localPosition = pos;
     }
 
     public virtual void Main()
