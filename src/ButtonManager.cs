@@ -13,31 +13,31 @@ public class ButtonManager : MonoBehaviour
 
 	public virtual void Generate(Vector3 pos, Vector2 delta, int w, int h, GameObject prefab)
 	{
-		buttonGO = new GameObject[(int)h];
-		button = new Button[(int)h];
+		buttonGO = new GameObject[h];
+		button = new Button[h];
 		int i = 0;
 		for (i = 0; i < h; i++)
 		{
 			int wi = i % w;
 			int hi = i / w;
-			buttonGO[(int)i] = (GameObject)Instantiate(prefab, pos + new Vector3(delta.x * wi, delta.y * hi, 0), Quaternion.identity);
-			button[(int)i] = (Button)buttonGO[(int)i].GetComponent(typeof(Button));
+			buttonGO[i] = (GameObject)Instantiate(prefab, pos + new Vector3(delta.x * wi, delta.y * hi, 0), Quaternion.identity);
+			button[i] = (Button)buttonGO[i].GetComponent(typeof(Button));
 		}
 	}
 
 	public virtual void SetText(int i, string s)
 	{
-		button[(int)i].SetText(s);
+		button[i].SetText(s);
 	}
 
 	public virtual void SetParentFunParam(int i, GameObject p, string fun, int param)
 	{
-		button[(int)i].SetParentFunParam(p, fun, param);
+		button[i].SetParentFunParam(p, fun, param);
 	}
 
 	public virtual Button GetButton(int i)
 	{
-		return button[(int)i];
+		return button[i];
 	}
 
 	public virtual void Main()

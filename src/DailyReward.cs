@@ -13,7 +13,7 @@ public class DailyReward : MonoBehaviour
 	{
 		for (int i = 0; i < tick.Length; i++)
 		{
-			tick[(int)i].renderer.enabled = false;
+			tick[i].renderer.enabled = false;
 		}
 	}
 

@@ -9,7 +9,7 @@ public class ExtrasScreen : MonoBehaviour
 
 	public virtual void Start()
 	{
-		if (PlayerPrefs.HasKey("LinkClicked1") && (bool)teaser[0])
+		if (PlayerPrefs.HasKey("LinkClicked1") && teaser[0])
 		{
 			teaser[0].SetActive(false);
 		}

@@ -147,11 +147,11 @@ public class UpgradeManager : MonoBehaviour {
 		if(Debug.isDebugBuild) Debug.Log(freeUpgrades);
 	}
 
-	public int GetPrevIndex(object k) {
+	public int GetPrevIndex(int k) {
 		int ret = 0;
-		if(upgrade[(int)k].uPrev < 0) ret = -1;
+		if(upgrade[k].uPrev < 0) ret = -1;
 		else {
-			int prev = upgrade[(int)k].uPrev;
+			int prev = upgrade[k].uPrev;
 			ret = -1;
 			for(int i = 0; i < uNum; i++) if(upgrade[i].uIndex == prev) {
 				ret = i;

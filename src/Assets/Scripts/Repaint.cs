@@ -16,7 +16,7 @@ public class Repaint : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		int i = (int)Random.Range(0,color.Length);
+		int i = Random.Range(0,color.Length);
 		Vector3 c = color[i]/255;
 		Color c2 = new Color(c.x, c.y, c.z);
 		renderer.material.SetColor("_Color", c2);

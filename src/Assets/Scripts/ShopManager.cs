@@ -18,7 +18,7 @@ public class ShopManager : MonoBehaviour
 	private string SKU_CASH_4="cash_4";
 	private string SKU_UPGR="cheap_upgrades";
 	private string SKU_GIN="gold_in_normal";
-	private string SKU_MAP_1="remove_ads";
+	private string SKU_REMOVE_ADS="remove_ads";
 
 	private string[] price ={"200","150","200","250","300","200","150"};
 	private string[] SKU;
@@ -32,16 +32,16 @@ public class ShopManager : MonoBehaviour
 
 	public ShopManager()
 	{
-		SKU=new string[]{SKU_MAP_1,SKU_CASH_1,SKU_CASH_2,SKU_CASH_3,SKU_CASH_4,SKU_UPGR,SKU_GIN};
+		SKU=new string[]{SKU_REMOVE_ADS,SKU_CASH_1,SKU_CASH_2,SKU_CASH_3,SKU_CASH_4,SKU_UPGR,SKU_GIN};
 	}
 	
 	public virtual void ProcessPurchase(OnePF.Purchase item)
 	{
 		string sku=item.Sku;
 		
-		if(sku==SKU_MAP_1)
+		if(sku==SKU_REMOVE_ADS)
 		{
-			AdJpController.GA_LogTransaction(SKU_MAP_1,(double)200);
+			AdJpController.GA_LogTransaction(SKU_REMOVE_ADS,200);
 			PlayerPrefs.SetInt("shopMapPack1",173);
 			PlayerPrefs.SetInt("Upgrade110",1);//Upgrade110 is 0/1
 			PlayerPrefs.SetInt("Upgrade170",1);//Upgrade170 is 0/1
@@ -49,19 +49,19 @@ public class ShopManager : MonoBehaviour
 		else
 		if(sku==SKU_UPGR)
 		{
-			AdJpController.GA_LogTransaction(SKU_UPGR,(double)200);
+			AdJpController.GA_LogTransaction(SKU_UPGR,200);
 			PlayerPrefs.SetInt("shopCheapUpgrades",173);
 		}
 		else
 		if(sku==SKU_GIN)
 		{
-			AdJpController.GA_LogTransaction(SKU_GIN,(double)150);
+			AdJpController.GA_LogTransaction(SKU_GIN,150);
 			PlayerPrefs.SetInt("gold_in_normal",173);
 		}
 		else
 		if (sku== SKU_CASH_1)
 		{
-			AdJpController.GA_LogTransaction(SKU_CASH_1,(double)150);
+			AdJpController.GA_LogTransaction(SKU_CASH_1,150);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+30000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
@@ -69,21 +69,21 @@ public class ShopManager : MonoBehaviour
 		else
 		if(sku==SKU_CASH_2)
 		{
-			AdJpController.GA_LogTransaction(SKU_CASH_2,(double)200);
+			AdJpController.GA_LogTransaction(SKU_CASH_2,200);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+60000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
 		}
 		else if(sku==SKU_CASH_3)
 		{
-			AdJpController.GA_LogTransaction(SKU_CASH_3,(double)250);
+			AdJpController.GA_LogTransaction(SKU_CASH_3,250);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+110000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
 		}
 		else if(sku==SKU_CASH_4)
 		{
-			AdJpController.GA_LogTransaction(SKU_CASH_4,(double)300);
+			AdJpController.GA_LogTransaction(SKU_CASH_4,300);
 			PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")+200000);
 			PlayerPrefs.Save();
 			OnePF.OpenIAB.consumeProduct(item);
@@ -124,7 +124,7 @@ public class ShopManager : MonoBehaviour
 		gameObject.SendMessage("Init");
 			
 		//等待完成
-		while(!((ShopEvents)gameObject.GetComponent(typeof(ShopEvents)))._isInitialized)yield return new WaitForSeconds((float)(1/(float)5));
+		while(!((ShopEvents)gameObject.GetComponent(typeof(ShopEvents)))._isInitialized)yield return new WaitForSeconds(0.2f);
 		
 		//关闭文本
 		waitText.SetActive(false);

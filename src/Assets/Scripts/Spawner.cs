@@ -28,7 +28,7 @@ public class Spawner : MonoBehaviour
 		amount = 0;
 		birdsAmount = 0;
 
-		((Renderer)((MeshRenderer)this.GetComponent(typeof(MeshRenderer)))).enabled = false;
+		((MeshRenderer)this.GetComponent(typeof(MeshRenderer))).enabled = false;
 		var t = GameObject.Find("Team");
 		team = ((TeamManager)t.GetComponent(typeof(TeamManager)));
 		monsterScript = ((MonsterScript)t.GetComponent(typeof(MonsterScript)));

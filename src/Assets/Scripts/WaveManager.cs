@@ -208,7 +208,7 @@ public class WaveManager : MonoBehaviour {
 		
 		int extraWaves=wave-MissionManager.MaxWaves(index);
 		if(extraWaves>0){
-			int waveBonus=(int)( MissionManager.MaxWaves(index)/5 ); //  every 5 wave extra bonus
+			int waveBonus=MissionManager.MaxWaves(index)/5; //  every 5 wave extra bonus
 			waveBonus*=100;
 			text.text+="\n"+Trl.Get("tWaves")+": +"+extraWaves+" x "+waveBonus+" = $"+(extraWaves*waveBonus);
 			endCash+=(extraWaves*waveBonus);
@@ -327,7 +327,7 @@ public class WaveManager : MonoBehaviour {
 		int birdsNum = MissionManager.GetBirdsNum(index);
 		
 		int dogNum = MissionManager.GetZombieDogsNum(index);
-		if(dogNum>0) dogNum+=(int)wave/10;
+		if(dogNum>0) dogNum+=wave/10;
 		
 		int numPerZomb;
 		if(wave<spawner.Length) numPerZomb=zombieNum;
