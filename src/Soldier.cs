@@ -81,10 +81,10 @@ public class Soldier : MonoBehaviour
 
   public virtual void Awake()
   {
-		GameObject team2 = GameObject.Find("Team");
+		GameObject teamGO = GameObject.Find("Team");
 
-    team = (TeamManager) team2.GetComponent(typeof(TeamManager));
-    monsterScript = (MonsterScript) team2.GetComponent(typeof(MonsterScript));
+    team = (TeamManager) teamGO.GetComponent(typeof(TeamManager));
+    monsterScript = (MonsterScript) teamGO.GetComponent(typeof(MonsterScript));
     agent = (NavMeshAgent) GetComponent(typeof(NavMeshAgent));
     agent.obstacleAvoidanceType = ObstacleAvoidanceType.LowQualityObstacleAvoidance;
     agent.autoTraverseOffMeshLink = true;
@@ -833,9 +833,8 @@ public class Soldier : MonoBehaviour
     {
 		if(selection.activeSelf && state == STATE_RUN)
 		{
-			int v = 0;
 			Vector3 vv = selection.transform.eulerAngles;
-			vv.y = v;
+			vv.y = 0;
 			selection.transform.eulerAngles = vv;
 		}
       
@@ -951,10 +950,9 @@ public class Soldier : MonoBehaviour
       }
       if(selection.activeSelf)
       {
-        int v2 = 0;
-        Vector3 v22 = selection.transform.eulerAngles;
-        v22.y = v2;
-        selection.transform.eulerAngles = v22;
+        Vector3 vv = selection.transform.eulerAngles;
+        vv.y = 0;
+        selection.transform.eulerAngles = vv;
       }
     }
 
@@ -981,12 +979,12 @@ public class Soldier : MonoBehaviour
     if(gun.electro) monsterScript.ElectroChain(gun.fire.transform.position, pTarget, 4.0f, gun.missileFake, GetMaxDamage());
     else if(setupSoldier[type].missile)
     {
-	  GameObject go2 = (GameObject) Instantiate(setupSoldier[type].missile, gun.missileFake.transform.position, gun.missileFake.transform.rotation);
+	  GameObject go = (GameObject) Instantiate(setupSoldier[type].missile, gun.missileFake.transform.position, gun.missileFake.transform.rotation);
 
-	  if(go2)
+	  if(go)
 	  {
-	  Missile missile2 = (Missile) go2.GetComponent(typeof(Missile));
-          missile2.SetData(pTarget.transform.position + Vector3.up, monsterScript, GetMaxDamage());
+	  Missile missile = (Missile) go.GetComponent(typeof(Missile));
+          missile.SetData(pTarget.transform.position + Vector3.up, monsterScript, GetMaxDamage());
       }
     }
     else 
@@ -1012,11 +1010,11 @@ public class Soldier : MonoBehaviour
     {
       shootsCount = Random.Range(0,5);
     
-      GameObject go2 = (GameObject) Instantiate(setupSoldier[type].grenadePrefab, gun.transform.position, gun.transform.rotation);
-      if(go2)
+      GameObject go = (GameObject) Instantiate(setupSoldier[type].grenadePrefab, gun.transform.position, gun.transform.rotation);
+      if(go)
       {
-      Missile missile2 = (Missile) go2.GetComponent(typeof(Missile));
-      missile2.SetData(pTarget.transform.position + Vector3.up, monsterScript, GetMaxDamage()*M16grenadeMul);
+      Missile missile = (Missile) go.GetComponent(typeof(Missile));
+      missile.SetData(pTarget.transform.position + Vector3.up, monsterScript, GetMaxDamage()*M16grenadeMul);
       }
     }
     else

@@ -188,10 +188,10 @@ public void Load(int index){
 			}
 			else{
 				SpawnSoldier(type, pos, true, level);
-				Soldier sc1=(Soldier)activeMember.GetComponent(typeof(Soldier));
-				sc1.grenades[0]=PlayerPrefs.GetInt("M"+index+"SG"+count);
-				if(PlayerPrefs.HasKey("M"+index+"SM"+count))sc1.grenades[1]=PlayerPrefs.GetInt("M"+index+"SM"+count);				
-				if(PlayerPrefs.HasKey("M"+index+"SD"+count))sc1.grenades[2]=PlayerPrefs.GetInt("M"+index+"SD"+count);				
+				Soldier soldier=(Soldier)activeMember.GetComponent(typeof(Soldier));
+				soldier.grenades[0]=PlayerPrefs.GetInt("M"+index+"SG"+count);
+				if(PlayerPrefs.HasKey("M"+index+"SM"+count))soldier.grenades[1]=PlayerPrefs.GetInt("M"+index+"SM"+count);				
+				if(PlayerPrefs.HasKey("M"+index+"SD"+count))soldier.grenades[2]=PlayerPrefs.GetInt("M"+index+"SD"+count);				
 			}				
 		}			
 	}		
@@ -226,33 +226,33 @@ public void Save(int index){
 	PlayerPrefs.SetInt("MCount"+index, memberCount);
 	int save=0;
 	GameObject go;
-	Soldier  sc1;
-	SentryGun sc2;
+	Soldier  soldier;
+	SentryGun sentryGun;
 	for(int i=0; i<member.Length; i++){
 		if(!aliveMember[i])continue;
 		go=member[i];
-		sc1=(Soldier)go.GetComponent(typeof(Soldier));
-		if(sc1){
-			PlayerPrefs.SetFloat("M"+index+"SX"+save, sc1.spot.transform.position.x);
-			PlayerPrefs.SetFloat("M"+index+"SY"+save, sc1.spot.transform.position.y);
-			PlayerPrefs.SetFloat("M"+index+"SZ"+save, sc1.spot.transform.position.z);
-			PlayerPrefs.SetInt("M"+index+"ST"+save, sc1.GetSoldierType());
-			PlayerPrefs.SetInt("M"+index+"SG"+save, sc1.grenades[0]);
-			PlayerPrefs.SetInt("M"+index+"SM"+save, sc1.grenades[1]);
-			PlayerPrefs.SetInt("M"+index+"SD"+save, sc1.grenades[2]);
-			PlayerPrefs.SetInt("M"+index+"SL0"+save, sc1.level);
-			PlayerPrefs.SetInt("M"+index+"SL1"+save, sc1.level);
-			PlayerPrefs.SetInt("M"+index+"SL2"+save, sc1.level);			
+		soldier=(Soldier)go.GetComponent(typeof(Soldier));
+		if(soldier){
+			PlayerPrefs.SetFloat("M"+index+"SX"+save, soldier.spot.transform.position.x);
+			PlayerPrefs.SetFloat("M"+index+"SY"+save, soldier.spot.transform.position.y);
+			PlayerPrefs.SetFloat("M"+index+"SZ"+save, soldier.spot.transform.position.z);
+			PlayerPrefs.SetInt("M"+index+"ST"+save, soldier.GetSoldierType());
+			PlayerPrefs.SetInt("M"+index+"SG"+save, soldier.grenades[0]);
+			PlayerPrefs.SetInt("M"+index+"SM"+save, soldier.grenades[1]);
+			PlayerPrefs.SetInt("M"+index+"SD"+save, soldier.grenades[2]);
+			PlayerPrefs.SetInt("M"+index+"SL0"+save, soldier.level);
+			PlayerPrefs.SetInt("M"+index+"SL1"+save, soldier.level);
+			PlayerPrefs.SetInt("M"+index+"SL2"+save, soldier.level);			
 		}
 		else{
-			sc2=(SentryGun)go.GetComponent(typeof(SentryGun));
-			if(sc2){
-				PlayerPrefs.SetFloat("M"+index+"SX"+save, sc2.spot.transform.position.x);
-				PlayerPrefs.SetFloat("M"+index+"SY"+save, sc2.spot.transform.position.y);
-				PlayerPrefs.SetFloat("M"+index+"SZ"+save, sc2.spot.transform.position.z);
-				PlayerPrefs.SetFloat("M"+index+"SA"+save, sc2.GetAngle());
-				PlayerPrefs.SetInt("M"+index+"ST"+save, sc2.GetGunType());
-				PlayerPrefs.SetInt("M"+index+"SU"+save, sc2.GetUpgrade());				
+			sentryGun=(SentryGun)go.GetComponent(typeof(SentryGun));
+			if(sentryGun){
+				PlayerPrefs.SetFloat("M"+index+"SX"+save, sentryGun.spot.transform.position.x);
+				PlayerPrefs.SetFloat("M"+index+"SY"+save, sentryGun.spot.transform.position.y);
+				PlayerPrefs.SetFloat("M"+index+"SZ"+save, sentryGun.spot.transform.position.z);
+				PlayerPrefs.SetFloat("M"+index+"SA"+save, sentryGun.GetAngle());
+				PlayerPrefs.SetInt("M"+index+"ST"+save, sentryGun.GetGunType());
+				PlayerPrefs.SetInt("M"+index+"SU"+save, sentryGun.GetUpgrade());				
 			}
 		}
 		save++;
@@ -496,8 +496,8 @@ public int FindEmptyIndex(){
 public int Count(){
 	return memberCount;
 }
-public void SpawnSoldier(int soldierType, Vector3 pos, object fromLoad, int ilevel){
-	if(!System.Convert.ToBoolean(fromLoad)){
+public void SpawnSoldier(int soldierType, Vector3 pos, bool fromLoad, int ilevel){
+	if(!fromLoad){
 		if(Cash()<setupSoldier[soldierType].price){
 			SFXPlay(sfxNoCash);
 			return;
@@ -521,7 +521,7 @@ public void SpawnSoldier(int soldierType, Vector3 pos, object fromLoad, int ilev
 	spawned = true;
 	UpdateInfo();
 	ActivateMember(member[i]);
-	if(!System.Convert.ToBoolean(fromLoad))PlayAvailable();
+	if(!fromLoad)PlayAvailable();
 	member[i].SendMessage("PrintStats");
 	Print();
 	ShowUpgradeSpotButtons();
@@ -565,7 +565,7 @@ public void SpawnSentryGun(int type, Vector3 pos, bool fromLoad, float angle){  
 public GameObject GetNearestMemeber(Vector3 pos){
 	if(!spawned)return null;
 	GameObject nearest=null;
-	int n1=90000;
+	int minDist=90000;
 	for (int i=0; i<member.Length; i++){
 		if(!aliveMember[i]) continue;
 		
@@ -575,8 +575,8 @@ public GameObject GetNearestMemeber(Vector3 pos){
 
 		if(!m) continue;
 		float line = Vector3.SqrMagnitude(m.transform.position-pos);
-		if(line<n1){
-			n1=(int)line;
+		if(line<minDist){
+			minDist=(int)line;
 			nearest=m;
 		}		
 		
@@ -585,8 +585,8 @@ public GameObject GetNearestMemeber(Vector3 pos){
 }
 public void CastRay(){
 	RaycastHit hit= new RaycastHit();	
-	Ray ray0 = camUI.ScreenPointToRay(Input.mousePosition);
-	if(Physics.Raycast(ray0, out hit, 5f)){
+	Ray rayUI = camUI.ScreenPointToRay(Input.mousePosition);
+	if(Physics.Raycast(rayUI, out hit, 5f)){
 		if(hit.transform.tag=="Trigger")ProcessButton(hit.transform.gameObject);
 		return;
 	}
@@ -1207,13 +1207,13 @@ public void StartConfirmWindow(string act){
 	else
 	if(act == "tUpgradeAcc"){
 		if(soldierScript){
-			int num=soldierScript.level;
-			int hp1=(int)(100*Soldier.GetHPMul(num));
-			int hp2=(int)(100*Soldier.GetHPMul(num+1));
-			int damage1=(int)(100*Soldier.GetDamageMul(num));
-			int damage2=(int)(100*Soldier.GetDamageMul(num+1));
-			int rati1=(int)(100*(2-Soldier.GetRatioMul(num)));
-			int rati2=(int)(100*(2-Soldier.GetRatioMul(num+1)));
+			int level=soldierScript.level;
+			int hp1=(int)(100*Soldier.GetHPMul(level));
+			int hp2=(int)(100*Soldier.GetHPMul(level+1));
+			int damage1=(int)(100*Soldier.GetDamageMul(level));
+			int damage2=(int)(100*Soldier.GetDamageMul(level+1));
+			int rati1=(int)(100*(2-Soldier.GetRatioMul(level)));
+			int rati2=(int)(100*(2-Soldier.GetRatioMul(level+1)));
 			m=Trl.Get(act);			
 			m+="\n"+Trl.Get("tHP")+" "+hp1+"%  ->  "+hp2+"%";
 			m+="\n"+Trl.Get("tDamage")+" "+damage1+"%  ->  "+damage2+"%";
@@ -1442,7 +1442,7 @@ public IEnumerator DoAirstrake(Vector3 t){
 	for(int i=15;i>0;i--){
 		GameObject grenade = (GameObject)Instantiate(airstrikeBomb, t+new Vector3(-70, 0, 0), Quaternion.identity);
 		grenade.SendMessage( "SetTarget", t+new Vector3(Random.Range(-spread, spread), 0, Random.Range(-spread, spread)) );
-		grenade.SendMessage( "SetMonsterScript", (MonsterScript)((Component)this).gameObject.GetComponent(typeof(MonsterScript)) );
+		grenade.SendMessage( "SetMonsterScript", (MonsterScript)GetComponent(typeof(MonsterScript)) );
 		yield return new WaitForSeconds(Random.Range(0.2f, 0.6f));
 	}	
 }
@@ -1480,8 +1480,8 @@ public void ProcessMouseDrag(){
 	
 	if(MUI_Input.drag==true){		
 		mouseDrag = true;		
-		Vector3 v1= new Vector3(-MUI_Input.vDrag.y, 0, MUI_Input.vDrag.x );	
-		transform.position = transform.position - dragSpeed * v1;
+		Vector3 v= new Vector3(-MUI_Input.vDrag.y, 0, MUI_Input.vDrag.x );	
+		transform.position = transform.position - dragSpeed * v;
 		ClampCamera();
 	}
 }

@@ -65,27 +65,27 @@ public class ImportExport : MonoBehaviour
 
 	public virtual string PrintLabel()
 	{
-		string material=string.Empty;
-		material+=Trl.Get("tCash");
-		material+="\n"+Trl.Get("tUpgrades");
-		material+="\n"+Trl.Get("tMissions");
-		material+="\n"+Trl.Get("tStars");
-		material+="\n"+Trl.Get("tScore");
-		return material;
+		string label=string.Empty;
+		label+=Trl.Get("tCash");
+		label+="\n"+Trl.Get("tUpgrades");
+		label+="\n"+Trl.Get("tMissions");
+		label+="\n"+Trl.Get("tStars");
+		label+="\n"+Trl.Get("tScore");
+		return label;
 	}
 
 	public virtual string PrintData(string text)
 	{
-		string material=string.Empty;
+		string data=string.Empty;
 		int[] numbers=new int[5];
 		SaveLoad.CountSaveData(text,numbers);
 
-		material+="$"+numbers[0];
-		material+="\n"+numbers[1];
-		material+="\n"+numbers[2];
-		material+="\n"+numbers[3];
-		material+="\n"+"$"+numbers[4];
-		return material;
+		data+="$"+numbers[0];
+		data+="\n"+numbers[1];
+		data+="\n"+numbers[2];
+		data+="\n"+numbers[3];
+		data+="\n"+"$"+numbers[4];
+		return data;
 	}
 
 	public virtual bool DataAGreaterOrEqualThanB(string A,string B)
