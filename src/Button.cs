@@ -27,9 +27,6 @@ public class Button : MonoBehaviour
 	int dragTreshold = 25;
 	public float downScale = 0.9f;
 
-	static Button()
-	{
-	}
 	public static void Lock()
 	{
 		locked = true;

@@ -5,13 +5,8 @@ using UnityEngine;
 [System.Serializable]
 public class CashInShop : MonoBehaviour
 {
-	string tc;
+	string tc = string.Empty;
 	TextMesh tm;
-
-	public CashInShop()
-	{
-		this.tc = string.Empty;
-	}
 
 	public virtual void Start()
 	{

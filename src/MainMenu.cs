@@ -12,10 +12,6 @@ public class MainMenu : MonoBehaviour
 	static int isAllReported;
 	bool loading;
 
-	static MainMenu()
-	{
-	}
-
 	public virtual void Start()
 	{
 		Debug.Log("MainMenu.js Start #1");

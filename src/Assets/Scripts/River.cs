@@ -4,16 +4,9 @@ using UnityEngine;
 public class River : MonoBehaviour
 {
 
-	public float startx;
-	public float offset;
-	public float speed;
-	
-	public River ()
-	{
-		startx = -20;
-		offset = 35;
-		speed = 2;
-	}
+	public float startx = -20;
+	public float offset = 35;
+	public float speed = 2;
 	
 	public virtual void Start ()
 	{

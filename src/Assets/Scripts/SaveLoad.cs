@@ -6,11 +6,6 @@ public class SaveLoad : MonoBehaviour
 	[System.NonSerialized]
 	public static bool changed = false;
 	
-	public SaveLoad ()
-	{
-		
-	}
-	
 	[System.NonSerialized]
 	static int missionsNum = 36;
 	[System.NonSerialized]

@@ -2,14 +2,12 @@
 public class FadeInOut : UnityEngine.MonoBehaviour
 {
 	private UnityEngine.Texture2D theTexture;
-	private float StartTime;
+	private float StartTime = -2;
 	private float duration;
 	private UnityEngine.Color color;
 	private bool isActive;
 	private bool fadeIn;
 	
-	public FadeInOut() => StartTime = -2;
-
 	public virtual void Start ()
 	{
 	 	theTexture = new UnityEngine.Texture2D (1, 1);

@@ -2,13 +2,11 @@
 public class FlashMat : UnityEngine.MonoBehaviour
 {
 	private UnityEngine.Texture2D theTexture;
-	private float StartTime;
+	private float StartTime = -2;
 	private float duration;		
 	private UnityEngine.Color color;
 	private bool isActive;
 	
-	public FlashMat() => StartTime = -2;
-
 	public virtual void Start ()
 	{
 	 	theTexture = new UnityEngine.Texture2D (1, 1);

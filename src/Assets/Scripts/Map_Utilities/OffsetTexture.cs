@@ -5,14 +5,8 @@ using UnityEngine;
 [Serializable]
 public class OffsetTexture : MonoBehaviour
 {
-    public float step;
-    public float time;
-
-    public OffsetTexture()
-    {
-        step = 0.25f;
-        time = 0.05f;
-    }
+    public float step = 0.25f;
+    public float time = 0.05f;
 
     public virtual void Start()
     {

@@ -5,9 +5,8 @@ using System.Collections.Generic;
 [System.Serializable]
 public class UpdateLanguageName : MonoBehaviour {
     public TextMesh text;
-    public UpdateLanguageName() {}
     public IEnumerator Start() {
-        this.text = ((TextMesh) base.GetComponent(typeof(TextMesh)));
+        this.text = ((TextMesh) GetComponent(typeof(TextMesh)));
         yield return new WaitForSeconds(0.1f);
         this.text.text = Trl.Get("tLanguage") + " >>";
     }
