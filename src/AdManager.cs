@@ -159,8 +159,4 @@ public class AdManager : MonoBehaviour
 	{
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

@@ -12,8 +12,4 @@ public class Arrow : MonoBehaviour
 		icon.renderer.material = mat2;
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

@@ -201,8 +201,4 @@ public class Button : MonoBehaviour
 		textMesh.color = colorGreen;
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

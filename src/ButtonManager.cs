@@ -39,9 +39,5 @@ public class ButtonManager : MonoBehaviour
 	{
 		return button[i];
 	}
-
-	public virtual void Main()
-	{
-	}
 	
 }

@@ -24,8 +24,4 @@ public class CashInShop : MonoBehaviour
 		}
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

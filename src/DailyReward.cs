@@ -107,9 +107,4 @@ public class DailyReward : MonoBehaviour
 		nextWindow.SetActive(true);
 	}
 	
-
-	public virtual void Main()
-	{
-	}
-	
 }

@@ -16,9 +16,5 @@ public class DestroyOnAmazon : MonoBehaviour
 			Destroy(this);
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 	
 }

@@ -60,8 +60,4 @@ public class DialogWindow : MonoBehaviour
 		}
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

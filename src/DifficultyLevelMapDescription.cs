@@ -17,8 +17,4 @@ public class DifficultyLevelMapDescription : MonoBehaviour
 		}
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

@@ -8,8 +8,4 @@ public class Exitting : MonoBehaviour
 		Application.Quit();
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

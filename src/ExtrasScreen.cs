@@ -49,8 +49,4 @@ public class ExtrasScreen : MonoBehaviour
 		PlayerPrefs.SetInt("Cash", c);
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

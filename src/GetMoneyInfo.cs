@@ -19,8 +19,4 @@ public class GetMoneyInfo : MonoBehaviour
 		}
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

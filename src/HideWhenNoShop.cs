@@ -11,9 +11,5 @@ public class HideWhenNoShop : MonoBehaviour
 			gameObject.SetActive(false);
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 	
 }

@@ -24,8 +24,4 @@ public class Loading : MonoBehaviour
 		Application.LoadLevel(PlayerPrefs.GetString("sceneToLoad"));
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

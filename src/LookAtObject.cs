@@ -14,8 +14,4 @@ public class LookAtObject : MonoBehaviour
 		transform.LookAt(obj);
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

@@ -279,8 +279,4 @@ public class MainMenu : MonoBehaviour
 		}
 	}
 	
-	public virtual void Main()
-	{
-	}
-	
 }

@@ -7,6 +7,4 @@ public class VolumeSetup : MonoBehaviour {
 	}
 	public virtual void Update () {
 	}
-	public virtual void Main () {
-	}
 }

@@ -270,8 +270,4 @@ public class ImportExport : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		Application.LoadLevel("mainMenu");
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

@@ -99,8 +99,4 @@ public class Leaderboards : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		Application.LoadLevel("mainMenu");
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

@@ -21,8 +21,4 @@ public class Repaint : MonoBehaviour
 		Color c2 = new Color(c.x, c.y, c.z);
 		renderer.material.SetColor("_Color", c2);
 	}
-	
-	public virtual void Main () {
-
-	}
 }

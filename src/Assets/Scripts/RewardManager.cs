@@ -137,8 +137,4 @@ public class RewardManager : MonoBehaviour
 			audio.Play();
 		}
 	}
-	
-	public virtual void Main () {
-
-	}
 }

@@ -28,8 +28,4 @@ public class River : MonoBehaviour
 			
 			
 	}
-	
-	public virtual void Main () {
-
-	}
 }

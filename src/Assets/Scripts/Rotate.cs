@@ -13,8 +13,4 @@ public class Rotate : MonoBehaviour
 	{
 		transform.Rotate(Time.deltaTime*50, 0, 0);
 	}
-	
-	public virtual void Main () {
-
-	}
 }

@@ -193,8 +193,4 @@ public class SaveLoad : MonoBehaviour
 			}
 		}
 	}
-	
-	public virtual void Main () {
-
-	}
 }

@@ -209,8 +209,4 @@ public class ShopManager : MonoBehaviour
 			Application.LoadLevel("mainmenu");
     }
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

@@ -50,7 +50,4 @@ public class SoldierInfo : MonoBehaviour
 			pivot.transform.eulerAngles = e;
 		}
 	}
-
-	public virtual void Main() {
-	}
 }

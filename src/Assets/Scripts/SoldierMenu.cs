@@ -49,7 +49,4 @@ public class SoldierMenu : MonoBehaviour
 			((SetupText)text[3].GetComponent(typeof(SetupText))).SetPrice(a);
 		}
 	}
-
-	public virtual void Main() {
-	}
 }

@@ -88,7 +88,4 @@ public class Spawner : MonoBehaviour
 			yield return new WaitForSeconds(0.5f);
 		}
 	}
-
-	public virtual void Main() {
-	}
 }

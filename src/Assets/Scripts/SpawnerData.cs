@@ -10,7 +10,4 @@ public class SpawnerData : MonoBehaviour
 	{
 		GameObject.Instantiate(prefab[UnityEngine.Random.Range(0,prefab.Length)],pos,Quaternion.identity);
 	}
-
-	public virtual void Main() {
-	}
 }

@@ -76,7 +76,4 @@ public class Spot : MonoBehaviour
 	public virtual void SetColor()
 	{
 	}
-
-	public virtual void Main() {
-	}
 }

@@ -388,7 +388,4 @@ public class WaveManager : MonoBehaviour {
 	public virtual void Update (){
 		
 	}
-	
-	public virtual void Main (){
-	}
 }

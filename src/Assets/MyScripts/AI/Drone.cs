@@ -248,5 +248,4 @@ public class Drone : UnityEngine.MonoBehaviour
 		pos.z = UnityEngine.Mathf.Clamp(transform.position.z, min.y, max.y);
 		transform.position = pos;
 	}
-	public virtual void Main() {}
 }

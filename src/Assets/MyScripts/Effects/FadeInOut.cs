@@ -47,5 +47,4 @@ public class FadeInOut : UnityEngine.MonoBehaviour
 			}
 		}
 	}
-	public virtual void Main() {}
 }

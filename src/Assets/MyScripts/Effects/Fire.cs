@@ -7,5 +7,4 @@ public class Fire : UnityEngine.MonoBehaviour
 	{
 		UnityEngine.Object.Destroy(gameObject, time);
 	}
-	public virtual void Main() {}
 }

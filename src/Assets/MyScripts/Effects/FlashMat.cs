@@ -58,5 +58,4 @@ public class FlashMat : UnityEngine.MonoBehaviour
 		 	UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), theTexture);
 		}
 	}
-	public virtual void Main() {}
 }

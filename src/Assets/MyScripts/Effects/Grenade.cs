@@ -185,5 +185,4 @@ public class Grenade : UnityEngine.MonoBehaviour
 		    }
 		}
 	}
-	public virtual void Main() {}
 }

@@ -172,5 +172,4 @@ public class Gun : UnityEngine.MonoBehaviour
 			}
 		}
 	}
-	public virtual void Main() {}
 }

@@ -82,5 +82,4 @@ public class Helicopter : UnityEngine.MonoBehaviour
 
 		rotor.Rotate(0, -UnityEngine.Time.deltaTime*rotorSpeed, 0);
 	}
-	public virtual void Main() {}
 }

@@ -70,5 +70,4 @@ public class Lamp : UnityEngine.MonoBehaviour
 			}
 		}
 	}
-	public virtual void Main() {}
 }

@@ -587,8 +587,4 @@ public class MonsterScript : MonoBehaviour
         }
         return null;
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -11,8 +11,4 @@ public class MoveToSide : MonoBehaviour
         pos.x *= aspect * 3f / 4f;
         transform.localPosition = pos;
     }
-
-    public virtual void Main()
-    {
-    }
 }

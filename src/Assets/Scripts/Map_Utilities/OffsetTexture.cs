@@ -27,8 +27,4 @@ public class OffsetTexture : MonoBehaviour
             yield return new WaitForSeconds(time);
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

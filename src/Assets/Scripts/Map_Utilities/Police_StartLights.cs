@@ -11,8 +11,4 @@ public class Police_StartLights : MonoBehaviour
         Instantiate(Resources.Load("PoliceLights"), transform.position, transform.rotation);
         Destroy(this);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -29,8 +29,4 @@ public class Pulse : MonoBehaviour
             return;
         transform.localScale = startScale * (1.1f + Mathf.Sin(Time.time * 4f) * 0.1f);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -387,8 +387,4 @@ public class ZombieDogBehaviour : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }
