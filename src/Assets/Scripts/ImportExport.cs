@@ -110,8 +110,6 @@ public class ImportExport : MonoBehaviour
 		textLabelTop.text=Trl.Get("tLocalData")+"        "+Trl.Get("tCloudData");
 		stateLocal=SaveLoad.CreateSaveString();
 
-		int[] v=new int[5];
-		SaveLoad.CountSaveData(stateLocal,v);
 		textLocal.text=PrintData(stateLocal);
 		textCloud.text="?\n?\n?\n?";
 		
@@ -171,10 +169,6 @@ public class ImportExport : MonoBehaviour
 		buttonImport.SetActive(false);
 		
 		stateCloud=string.Empty;
-
-		SavedGameMetadataUpdate.Builder builderUpdate=new SavedGameMetadataUpdate.Builder();
-		builderUpdate = builderUpdate.WithUpdatedDescription(string.Empty+DateTime.Now);
-		SavedGameMetadataUpdate updatedMetadata = builderUpdate.Build();
 
 		textCloud.text="\n"+Trl.Get("tImporting");
 		text.text=Trl.Get("tSignedIn");
